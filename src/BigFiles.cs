@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Windows.Storage;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+using static TorsaTra.Settings;
+
+namespace TorsaTra
+{
+  class BigFiles
+  {
+    public static List<JObject> aBigFiles = new List<JObject>();
+    public static mCLock oLock = new mCLock();
+
+    public static async Task Init()
+    {
+      // AppData entries are loaded before UserData entries, which sets their order in aBigFiles.
+      await InitWaiting("/AppData/BigFiles");
+      await InitWaiting("/UserData/BigFiles");
+    }
+
+  // -- C0324 Big Files Waiting
+
+    public static async Task InitWaiting(string sFolder)
+    {
+      List<string> aFiles = await mCFile.GetFiles(sFolder,true);
+      for (int iIndexFile = 0; iIndexFile < aFiles.Count; iIndexFile++)
+      {
+        string sFile = aFiles[iIndexFile];
+
+  // -- J0324 Big File Info
+
+        if (mCFile.GetFileType(sFile) == "json")
+        {
+          JObject jFile = await mCJson.FileToJson(sFolder + "/" + sFile);
+          int iFileSize = (int)jFile["iFileSize"];
+          // The done size is rebuilt from the length of the partial local file, because it is not
+          // stored in the JSON.
+          int iDoneSize = await mCFile.GetFileSize(jFile["sClientPath"].ToString());
+          // Only unfinished files are queued. A file whose local length has reached iFileSize is
+          // left out.
+          if (iFileSize > iDoneSize)
+          {
+            jFile["iDoneSize"] = iDoneSize;
+            jFile["sDownloadStatus"] = "Waiting";
+            oLock.Lock();
+            aBigFiles.Add(jFile);
+            oLock.Unlock();
+          }
+        }
+      }
+    }
+
+    public static void DownloadAll()
+    {
+      // The lock is held for the whole scan and start loop, so status counts cannot change halfway
+      // through.
+      oLock.Lock();
+  // -- V0324 Concurrent Number
+
+      int iConcurrentNumber = (int)jSettings["jBigFiles"]["iConcurrentNumber"];
+
+  // -- J0324 Check Big Files
+
+      int iWaiting = 0;
+      int iDownloading = 0;
+      JArray aNext = new JArray();
+      for (int iBigFileIndex = 0; iBigFileIndex < aBigFiles.Count; iBigFileIndex++)
+      {
+        if (aBigFiles[iBigFileIndex]["sDownloadStatus"].ToString() == "Waiting")
+        {
+          iWaiting++;
+          aNext.Add(iBigFileIndex);
+        }
+        if (aBigFiles[iBigFileIndex]["sDownloadStatus"].ToString() == "Downloading")
+        {
+          iDownloading++;
+        }
+      }
+
+  // -- I0324 Get Next
+
+      int iMinNext = Math.Min(iConcurrentNumber - iDownloading,iWaiting);
+      // New starts equal the free slots, limited by how many files are waiting. With
+      // iConcurrentNumber 3, 1 downloading and 5 waiting, two start. When the slots are zero or
+      // negative, the loop does not run.
+      for (int iIndexNext = 0; iIndexNext < iMinNext; iIndexNext++)
+      {
+        JObject jHttpOption = new JObject();
+        // aNext holds list positions. These stay valid because entries are only ever appended to
+        // aBigFiles.
+        int iBigFileIndex = (int)aNext[iIndexNext];
+        // The status changes to Downloading while the lock is still held, so a concurrent
+        // DownloadAll cannot start the same file again.
+        aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Downloading";
+        JObject jBigFile = aBigFiles[iBigFileIndex];
+        jHttpOption["sUrl"] = jSettings["jServers"]["sFile"].ToString() + jBigFile["sServerPath"].ToString();
+        jHttpOption["sClientPath"] = jBigFile["sClientPath"];
+        jHttpOption["iFileSize"] = jBigFile["iFileSize"];
+        jHttpOption["iDoneSize"] = jBigFile["iDoneSize"];
+        jHttpOption["iBigFileIndex"] = iBigFileIndex;
+
+  // -- N0324 Space Waiting
+
+        Int64 iAvailableSpace = mCStorage.GetAvailableSpace();
+        // The whole file size is compared with free space, not just the bytes that remain.
+        if ((int)jHttpOption["iFileSize"] > iAvailableSpace)
+        {
+          string sMessage = Languages.Translate("StorageSpaceIsNotEnough");
+          sMessage = sMessage + mCBase.s1LineFeed + Languages.Translate("RequiredStorageSpace") + Languages.Translate(":") + mCBase.SizeToString((int)jHttpOption["iFileSize"]);
+          sMessage = sMessage + mCBase.s1LineFeed + Languages.Translate("AvailableStorageSpace") + Languages.Translate(":") + mCBase.SizeToString(iAvailableSpace);
+          PageTip.ShowTip(sMessage);
+          // The entry goes back to Waiting, and the break skips every other start in this pass.
+          aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
+          break;
+        }
+
+  // ++ T0324 Start Download
+
+        Threads.StartThread("Download",jHttpOption);
+      }
+  // ** C0324 Release Lock
+
+      oLock.Unlock();
+    }
+
+    public static void DownloadAll_Result()
+    {
+      DownloadAll();
+    }
+
+    public static void DownloadAll_Timeout()
+    {
+      DownloadAll();
+    }
+
+  // -- C0324 Big Files Download
+
+    public async static void Download(JObject jHttpOption)
+    {
+  // -- V0324 Variable
+
+      int iBigFileIndex = (int)jHttpOption["iBigFileIndex"];
+      string sUrl = jHttpOption["sUrl"].ToString();
+      string sClientPath;
+      StorageFile sfFile;
+      Stream sInputStream;
+      Stream sOutputStream;
+      int iFileSize;
+      int iDoneSize;
+      int iAppendSize;
+      int iOffFrom;
+      int iOffTo;
+      string sRange;
+
+  // -- V0324 Try
+
+      try
+      {
+
+  // -- J0324 ClientPath
+
+        sClientPath = jHttpOption["sClientPath"].ToString();
+        if (await mCFile.IsFile(sClientPath) == false)
+        {
+          await mCFile.AddFile(sClientPath);
+        }
+        // The leading slash is dropped and separators become backslashes to form a path relative
+        // to the app folder.
+        sfFile = await mCBase.GetAppFolder().GetFileAsync(sClientPath.Substring(1).Replace("/","\\"));
+
+  // -- J0324 Range
+
+        iFileSize = (int)jHttpOption["iFileSize"];
+        iDoneSize = (int)jHttpOption["iDoneSize"];
+        iAppendSize = iFileSize - iDoneSize;
+        // Each request asks for at most iStepSize bytes. With iFileSize 10000, iDoneSize 8000 and
+        // iStepSize 4096, only 2000 bytes remain, so the range is bytes=8000-9999.
+        iAppendSize = iAppendSize < (int)jSettings["jBigFiles"]["iStepSize"] ? iAppendSize : (int)jSettings["jBigFiles"]["iStepSize"];
+        iOffFrom = iDoneSize;
+        iOffTo = iOffFrom + iAppendSize;
+        // The end of an HTTP byte range is inclusive, so one is subtracted from the exclusive
+        // offset iOffTo.
+        sRange = "bytes=" + iOffFrom + "-" + (iOffTo - 1);
+
+  // -- J0324 Request
+
+        HttpClient hClient = new HttpClient();
+        HttpRequestMessage hRequest = new HttpRequestMessage();
+        hRequest.RequestUri = new Uri(sUrl);
+        hRequest.Headers.Add("Range",sRange);
+        HttpResponseMessage hResponse = await hClient.SendAsync(hRequest);
+        Int32 iStatus = (int)hResponse.StatusCode;
+
+  // -- V0324 Success
+
+        if (iStatus == 200 || iStatus == 206)
+        {
+
+  // ++ J0324 Add Range
+
+          sInputStream = await hResponse.Content.ReadAsStreamAsync();
+          sOutputStream = await sfFile.OpenStreamForWriteAsync();
+          using (sOutputStream)
+          {
+            // Writing starts at the end of the file, so each chunk is appended after the bytes
+            // already on disk.
+            sOutputStream.Seek(0, SeekOrigin.End);
+            await sInputStream.CopyToAsync(sOutputStream);
+          }
+          
+  // ** V0324 Variable
+
+          sOutputStream = null;
+
+  // ** J0324 Update Job
+
+          oLock.Lock();
+          // The count grows by the length that was requested, not by the number of bytes actually
+          // copied.
+          aBigFiles[iBigFileIndex]["iDoneSize"] = (int)aBigFiles[iBigFileIndex]["iDoneSize"] + (iOffTo - iOffFrom);
+          // Setting a partial file back to Waiting lets the next DownloadAll pass request its
+          // following chunk.
+          aBigFiles[iBigFileIndex]["sDownloadStatus"] = (int)aBigFiles[iBigFileIndex]["iFileSize"] > (int)aBigFiles[iBigFileIndex]["iDoneSize"] ? "Waiting" : "Done";
+          oLock.Unlock();
+
+  // -- J0324 Check More
+
+          DownloadAll_Result();
+          sInputStream = null;
+        }
+
+  // ** C0324 Status Incorrect
+
+        else
+        {
+
+  // ++ J0324 Error Handle
+
+          oLock.Lock();
+          // A non-success status puts the file back in the queue and triggers another pass.
+          aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
+          oLock.Unlock();
+
+  // -- J0324 Check More
+
+          DownloadAll_Timeout();
+        }
+
+  // ** V0324 Variable
+
+        sClientPath = null;
+        sfFile = null;
+      }
+
+  // ** C0324 Download Timeout
+
+      catch (Exception)
+      {
+
+  // ++ J0324 Error Handle
+
+        oLock.Lock();
+        // Any exception is handled the same way as a bad status: the file is requeued and a new
+        // pass runs.
+        aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
+        oLock.Unlock();
+
+  // -- J0324 Check More
+
+        DownloadAll_Timeout();
+      }
+    }
+
+  // -- C0324 Add To Big Files
+
+    public async static Task AddToBigFiles(JObject jFile,string sFolder)
+    {
+      string sServerPath = jFile["sServerPath"].ToString();
+      string sFileName = mCFile.GetFileName(sServerPath);
+      string sFileType = mCFile.GetFileType(sServerPath);
+      string sBigFilePath = sFolder + "/" + sFileName + ".json";
+      if (await mCJson.IsJsonFile(sBigFilePath) == false)
+      {
+        JObject jBigFile = new JObject();
+        jBigFile["sServerPath"] = sServerPath;
+        jBigFile["sClientPath"] = sFolder + "/" + sFileName + "." + sFileType;
+        jBigFile["iFileSize"] = jFile["iFileSize"].ToString();
+        await mCJson.JsonToFile(jBigFile,sBigFilePath);
+        // iDoneSize and sDownloadStatus are set after the JSON is saved, so they live only in
+        // memory.
+        jBigFile["iDoneSize"] = 0;
+        jBigFile["sDownloadStatus"] = "Waiting";
+        oLock.Lock();
+        aBigFiles.Add(jBigFile);
+        oLock.Unlock();
+      }
+    }
+  }
+}
