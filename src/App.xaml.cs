@@ -73,6 +73,17 @@ namespace TorsaTra
             // Ensure the current window is active
             Window.Current.Activate();
         }
+
+        /// <summary>
+        /// Restores the transitions after the first navigation, so that only the startup one
+        /// goes without them.
+        /// </summary>
+        private void RootFrame_FirstNavigated(object sender, Windows.UI.Xaml.Navigation.NavigationEventArgs e)
+        {
+            var rootFrame = sender as Frame;
+            rootFrame.ContentTransitions = this.transitions;
+            rootFrame.Navigated -= this.RootFrame_FirstNavigated;
+        }
         
         /// <summary>
         /// Invoked when application execution is being suspended.  Application state is saved

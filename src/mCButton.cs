@@ -11,7 +11,7 @@ namespace TorsaTra {
     /// unchanged.
     /// </summary>
     public class mCButton : HyperlinkButton {
-        public void Init(int width, int height, int iHorizontalAlignment, int iVerticalAlignment, int iRowIndex, int iColumnIndex, Grid parent, JObject jUI, RoutedEventHandler click) {
+        public void Init(int width, int height, int iHorizontalAlignment, int iVerticalAlignment, int iRowIndex, int iColumnIndex, Grid parent, JObject jUI, RoutedEventHandler click = null) {
             if (width != -1) this.Width = width;
             if (height != -1) this.Height = height;
 

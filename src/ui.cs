@@ -35,8 +35,6 @@ namespace TorsaTra
 
     using static Settings;
 
-    using static Resource;
-
 
     internal class PageMenus
     {
