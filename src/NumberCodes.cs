@@ -151,12 +151,12 @@ namespace TorsaTra
         /// Requires iLogFilesIndex to be within aLogFiles; it is called here only after the list is
         /// known to be non-empty.
         /// </summary>
-        public static void ViewLogFile( )
+        public static async void ViewLogFile( )
         {
             string sTip = "";
             sTip += Languages.Translate("ViewLogFiles") + mCBase.s1LineFeed;
             sTip += aLogFiles[iLogFilesIndex] + mCBase.s2LineFeed;
-            sTip += mCFile.FileToString( aLogFiles[iLogFilesIndex] );
+            sTip += await mCFile.FileToString( aLogFiles[iLogFilesIndex] );
             PageTip.ShowTip( sTip );
             LandTip.ShowTranslatedTip( "ViewLogFiles" );
         }

@@ -104,7 +104,7 @@ namespace TorsaTra
         public double GetPercent()
         {
             // Guards against division by zero before layout; reads m_iProgressLineX, which
-            // SetPercent does not update.
+            // OnPointerPressed sets from the last press on the bar.
             if (ActualWidth + m_iWidth != 0)
             {
                 return 1.0 * m_iProgressLineX / (ActualWidth + m_iWidth);
@@ -117,6 +117,15 @@ namespace TorsaTra
         public void OnButtonPressed(object sender, PointerRoutedEventArgs e)
         {
             OnPointerPressed(e);
+        }
+        /// <summary>
+        /// Keeps the press's x within the inner area as the progress line's x, then hands the
+        /// press on to m_Press.
+        /// </summary>
+        protected override void OnPointerPressed(PointerRoutedEventArgs e)
+        {
+            m_iProgressLineX = (int)e.GetCurrentPoint(this).Position.X - m_iX;
+            m_Press?.Invoke(this, e);
         }
     }
 }
