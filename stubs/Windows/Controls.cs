@@ -139,10 +139,26 @@ namespace Windows.UI.Xaml.Controls
 
         public AudioCategory AudioCategory { get; set; }
         public bool AutoPlay { get; set; } = true;
+        private MediaElementState m_eState = MediaElementState.Closed;
+
         public Duration NaturalDuration { get; private set; }
-        public MediaElementState CurrentState { get; private set; } = MediaElementState.Closed;
         public event RoutedEventHandler MediaOpened;
 
+        /// <summary>Playing turns to Paused once the position reaches the end.</summary>
+        public MediaElementState CurrentState
+        {
+            get
+            {
+                if (m_eState == MediaElementState.Playing && m_oStartPosition + m_oClock.Elapsed >= NaturalDuration.TimeSpan)
+                {
+                    m_oClock.Reset();
+                    m_oStartPosition = NaturalDuration.TimeSpan;
+                    m_eState = MediaElementState.Paused;
+                }
+                return m_eState;
+            }
+            private set { m_eState = value; }
+        }
         public Uri Source
         {
             get => m_oSource;
