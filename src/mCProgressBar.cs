@@ -125,7 +125,7 @@ namespace TorsaTra
         protected override void OnPointerPressed(PointerRoutedEventArgs e)
         {
             m_iProgressLineX = (int)e.GetCurrentPoint(this).Position.X - m_iX;
-            m_Press?.Invoke(this, e);
+            m_Press(this, e);
         }
     }
 }
