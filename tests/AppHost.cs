@@ -30,7 +30,20 @@ static class AppHost
     private static readonly Lazy<bool> m_oStart = new Lazy<bool>(Start);
     private static int m_iMembers;
 
-    public static void EnsureStarted() => _ = m_oStart.Value;
+    /// <summary>
+    /// Starts the app once; for each test, a song that an earlier test left playing is paused,
+    /// so that its end brings no tip in the middle of another test.
+    /// </summary>
+    public static void EnsureStarted()
+    {
+        _ = m_oStart.Value;
+        OnUi(() =>
+        {
+            PagePlay.oPlayer.bUserAllowed = false;
+            PagePlay.oPlayer.Pause();
+            PagePlay.ShowPlayButton();
+        });
+    }
 
     private static bool Start()
     {
@@ -264,15 +277,24 @@ static class AppHost
         Until(() => PagePlay.oPage.Visibility == Visibility.Visible && (string)PagePlay.oButtonTitle.Content == sTitle && PagePlay.oPlayer.bAudioLoaded, "the song " + sTitle);
     }
 
-    /// <summary>Waits until every song that the app queued is on disk.</summary>
+    /// <summary>Waits until the publisher's songs, and every other file the app queued, are on disk.</summary>
     public static void WaitForSongs()
     {
-        Until(() => BigFiles.aBigFiles.All(o => (string)o["sDownloadStatus"] == "Done"), "the downloads", 30);
+        string sPlaylist = Local("/UserData/Playlists/galvetro.playlist");
+        Func<JToken, FileInfo> oSong = o => new FileInfo(Local("/UserData/BigFiles/" + Path.GetFileName((string)o["sServerPath"])));
+        Until(() => File.Exists(sPlaylist)
+            && JObject.Parse(File.ReadAllText(sPlaylist))["aAudios"].All(o => oSong(o).Exists && oSong(o).Length == (int)o["iFileSize"])
+            && BigFiles.aBigFiles.All(o => (string)o["sDownloadStatus"] == "Done"), "the downloads", 30);
     }
 
     public static void SetLoopState(string sState)
     {
-        for (int i = 0; i < 5 && OnUi(() => PagePlay.sLoopState) != sState; i++) Tap(VisibleLoopButton());
+        for (int i = 0; i < 5 && OnUi(() => PagePlay.sLoopState) != sState; i++)
+        {
+            Tap(VisibleLoopButton());
+            string sNow = OnUi(() => PagePlay.sLoopState);
+            Until(() => Tip() == T("Music." + sNow), "the loop mode's tip");
+        }
         Assert.Equal(sState, OnUi(() => PagePlay.sLoopState));
     }
 

@@ -153,7 +153,8 @@ public class JobTests
     public void J09_Quit_EndsTheApp()
     {
         using var oApp = new AppProcess();
-        oApp.WaitForLine(T("Playlists"));
+        // The start's notifications come in on their own page; the menu comes after them.
+        oApp.WaitForLine(T("Notifications"));
         oApp.Send("2");
         oApp.Send(oApp.WaitForLine(T("Quit")).ToString());
         Assert.True(oApp.WaitForExit(), "The app did not end:\n" + oApp.Output);
