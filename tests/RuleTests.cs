@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using System.Net;
 using Newtonsoft.Json.Linq;
 using WindowsHost;
 using Xunit;

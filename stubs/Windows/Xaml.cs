@@ -311,12 +311,6 @@ namespace Windows.UI.Core
             m_oDispatcher.Post(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Environment.CurrentManagedThreadId == m_oDispatcher.iThreadId) d(state);
-            else m_oDispatcher.RunAsync(CoreDispatcherPriority.Normal, () => d(state)).Wait();
-        }
-
         public override SynchronizationContext CreateCopy()
         {
             return this;
