@@ -390,6 +390,11 @@ public class JobTests
         Until(() => TipPage().StartsWith(T("ViewFiles")), "the files");
         Assert.Contains("/UserData/Cookies\n  /UserData/Cookies/", TipPage());
 
+        // A new user's local folder has no Logs folder yet.
+        if (Directory.Exists(Local("/UserData/Logs"))) Directory.Delete(Local("/UserData/Logs"), true);
+        EnterCode("00000011");
+        Until(() => TipPage() == T("NoLogFile") && Tip() == T("ViewLogFiles"), "no log file");
+
         Directory.CreateDirectory(Local("/UserData/Logs/2000-01-01"));
         Directory.CreateDirectory(Local("/UserData/Logs/2999-12-31"));
         File.WriteAllText(Local("/UserData/Logs/2000-01-01/Old-1.log"), "the oldest log");
