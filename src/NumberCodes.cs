@@ -117,7 +117,8 @@ namespace TorsaTra
             // Rebuilt on every call so the list and index never refer to files from an earlier
             // listing.
             aLogFiles.Clear();
-            // Only mCLog.AddLog makes the folder, so an app that has had no error has none yet.
+            // mCLog.AddLog makes the folder only when it writes a log, so an app that has had no
+            // error has none yet.
             await mCFolder.AddFolder( sFolder );
             List<string> aFolders = await mCFolder.GetFolders( sFolder , true );
             // Only files one level down, inside subfolders of Logs, are collected; files directly
