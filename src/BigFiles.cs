@@ -18,6 +18,8 @@ namespace TorsaTra
   {
     public static List<JObject> aBigFiles = new List<JObject>();
     public static mCLock oLock = new mCLock();
+    // A failed request keeps its slot for this many milliseconds before it is tried again.
+    public static int iRetryDelay = 5000;
 
     public static async Task Init()
     {
@@ -192,11 +194,11 @@ namespace TorsaTra
 
   // -- J0324 Request
 
-        HttpClient hClient = new HttpClient();
-        HttpRequestMessage hRequest = new HttpRequestMessage();
+        using HttpClient hClient = new HttpClient();
+        using HttpRequestMessage hRequest = new HttpRequestMessage();
         hRequest.RequestUri = new Uri(sUrl);
         hRequest.Headers.Add("Range",sRange);
-        HttpResponseMessage hResponse = await hClient.SendAsync(hRequest);
+        using HttpResponseMessage hResponse = await hClient.SendAsync(hRequest);
         Int32 iStatus = (int)hResponse.StatusCode;
 
   // -- V0324 Success
@@ -210,10 +212,12 @@ namespace TorsaTra
           sOutputStream = await sfFile.OpenStreamForWriteAsync();
           using (sOutputStream)
           {
-            // Writing starts at the end of the file, so each chunk is appended after the bytes
-            // already on disk.
+            // A 206 chunk is written from iOffFrom, over any bytes that a broken earlier copy
+            // left behind; a 200 reply holds the whole file, so it replaces what is on disk.
+            sOutputStream.SetLength(iStatus == 206 ? iOffFrom : 0);
             sOutputStream.Seek(0, SeekOrigin.End);
             await sInputStream.CopyToAsync(sOutputStream);
+            iDoneSize = (int)sOutputStream.Length;
           }
           
   // ** V0324 Variable
@@ -223,12 +227,11 @@ namespace TorsaTra
   // ** J0324 Update Job
 
           oLock.Lock();
-          // The count grows by the length that was requested, not by the number of bytes actually
-          // copied.
-          aBigFiles[iBigFileIndex]["iDoneSize"] = (int)aBigFiles[iBigFileIndex]["iDoneSize"] + (iOffTo - iOffFrom);
+          // The count is the file's length on disk, so a short or whole-file reply keeps it true.
+          aBigFiles[iBigFileIndex]["iDoneSize"] = iDoneSize;
           // Setting a partial file back to Waiting lets the next DownloadAll pass request its
-          // following chunk.
-          aBigFiles[iBigFileIndex]["sDownloadStatus"] = (int)aBigFiles[iBigFileIndex]["iFileSize"] > (int)aBigFiles[iBigFileIndex]["iDoneSize"] ? "Waiting" : "Done";
+          // following chunk. A 200 reply was the whole file, so that file is done.
+          aBigFiles[iBigFileIndex]["sDownloadStatus"] = iStatus == 206 && (int)aBigFiles[iBigFileIndex]["iFileSize"] > (int)aBigFiles[iBigFileIndex]["iDoneSize"] ? "Waiting" : "Done";
           oLock.Unlock();
 
   // -- J0324 Check More
@@ -244,8 +247,10 @@ namespace TorsaTra
 
   // ++ J0324 Error Handle
 
+          await Task.Delay(iRetryDelay);
           oLock.Lock();
-          // A non-success status puts the file back in the queue and triggers another pass.
+          // After iRetryDelay, a non-success status puts the file back in the queue and triggers
+          // another pass.
           aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
           oLock.Unlock();
 
@@ -267,9 +272,10 @@ namespace TorsaTra
 
   // ++ J0324 Error Handle
 
+        await Task.Delay(iRetryDelay);
         oLock.Lock();
-        // Any exception is handled the same way as a bad status: the file is requeued and a new
-        // pass runs.
+        // Any exception is handled the same way as a bad status: after iRetryDelay the file is
+        // requeued and a new pass runs.
         aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
         oLock.Unlock();
 
