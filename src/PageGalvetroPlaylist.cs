@@ -139,8 +139,8 @@ namespace TorsaTra
                 var jPlaylist = await mCJson.FileToJson(sFilePath);
                 var aAudios = (JArray)jPlaylist["aAudios"];
                 var lAudios = aAudios.Count;
-                // With an empty list or no file, the results area is neither shown nor reset, so
-                // the rows from an earlier load stay.
+                // With an empty list the results area is hidden, so no rows from an earlier load
+                // stay; with no file it is left as it is.
                 if (lAudios > 0)
                 {
                     oAreaResults.Show();
@@ -197,6 +197,10 @@ namespace TorsaTra
                         oButtonOperation.SetAttribute(aAudios[i]["sAudioId"].ToString());
                     }
                     oAreaResults.ResetData(oArea);
+                }
+                else
+                {
+                    oAreaResults.Hide();
                 }
             }
         }

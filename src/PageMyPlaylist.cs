@@ -158,7 +158,7 @@ namespace TorsaTra
                 JObject jPlaylist = await mCJson.FileToJson(sFile);
                 JArray jaAudios = (JArray)jPlaylist["aAudios"];
                 int iAudios = jaAudios.Count;
-                // With no songs the results area is left as it is.
+                // With no songs the results area is hidden, so no deleted song stays listed.
                 if (iAudios > 0)
                 {
                     oAreaResults.Show();
@@ -207,6 +207,10 @@ namespace TorsaTra
                     }
 
                     oAreaResults.ResetData(oPosts);
+                }
+                else
+                {
+                    oAreaResults.Hide();
                 }
             }
         }

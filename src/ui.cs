@@ -248,10 +248,11 @@ namespace TorsaTra
         {                                
             int nPlaylistsCount = aPlaylists.Count;
 
-            // An empty list returns before oAreaResults is shown or reset, so rows from an earlier
-            // result stay on screen. The caller still shows the PlaylistIsEmpty tip.
+            // An empty list hides oAreaResults and returns, so no rows from an earlier result stay
+            // on screen. The caller still shows the PlaylistIsEmpty tip.
             if (nPlaylistsCount == 0)
             {
+                oAreaResults.Hide();
                 return;
             }
 
