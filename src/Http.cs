@@ -26,9 +26,9 @@ namespace TorsaTra
 					aHttpContent.Add("jOption", jHttpOption["jOption"].ToString());
 				}
 				var oHttpContent = new FormUrlEncodedContent(aHttpContent);
-				var oHttpClint = new HttpClient();
-				var oResponse = await oHttpClint.PostAsync(oUri, oHttpContent);
-				Http.HandleResult(oResponse, jHttpOption);
+				using var oHttpClint = new HttpClient();
+				using var oResponse = await oHttpClint.PostAsync(oUri, oHttpContent);
+				await Http.HandleResult(oResponse, jHttpOption);
 			}
 			catch(System.Exception)
 			{
@@ -41,9 +41,9 @@ namespace TorsaTra
 			try
 			{
 				var oUri = new System.Uri(jHttpOption["sUrl"].ToString());
-				HttpClient oHttpClint = new HttpClient();
-				var oResponse = await oHttpClint.GetAsync(oUri);
-				Http.HandleResult(oResponse, jHttpOption);
+				using HttpClient oHttpClint = new HttpClient();
+				using var oResponse = await oHttpClint.GetAsync(oUri);
+				await Http.HandleResult(oResponse, jHttpOption);
 			}
 			catch(System.Exception)
 			{
@@ -51,7 +51,7 @@ namespace TorsaTra
 			}
 		}
 
-		public static async void HandleResult(HttpResponseMessage response, JObject jHttpOption)
+		public static async System.Threading.Tasks.Task HandleResult(HttpResponseMessage response, JObject jHttpOption)
 		{
 			// Only 200 counts as success; any other status, even another 2xx, is reported as a
 			// timeout.

@@ -194,7 +194,10 @@ namespace TorsaTra
                 iras = await (await Windows.ApplicationModel.Package.Current.InstalledLocation.GetFileAsync("Assets" + sFile.Replace('/', '\\') + ".txt")).OpenReadAsync();
                 // The buffer is sized to the whole asset, so the text is read in one pass.
                 sr = new StreamReader(iras.AsStreamForRead((int)iras.Size));
-                str = sr.ReadToEnd();
+                using (sr)
+                {
+                    str = sr.ReadToEnd();
+                }
             }
             else
             {
