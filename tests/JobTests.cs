@@ -283,6 +283,13 @@ public class JobTests
         Until(() => Tip() == T("DeleteFromMyPlaylistSuccessfully"), "the removal");
         Assert.Equal(iBefore - 1, MyPlaylistOnServer().Count(o => (string)o["sAudioId"] == "a001"));
         Assert.Equal(iBefore - 1, Texts().Count(s => s.StartsWith("Rain Song\n")));
+
+        // Removing every song leaves no row behind.
+        for (int i = Texts().Count(s => s == T("-")); i > 0; i--)
+        {
+            Tap(T("-"));
+            Until(() => Texts().Count(s => s == T("-")) == i - 1, "the removal");
+        }
     }
 
     [Fact]
