@@ -354,6 +354,33 @@ public class JobTests
         lock (ServerStandIn.Store.Lock)
             Assert.Equal(new[] { "bytes=10000-18191", "bytes=18192-24519" },
                 ServerStandIn.Store.FileRequests.Skip(iSeen).Where(o => o.Path == "/audios/night-drive.mp3").Select(o => o.Range));
+
+        // A server that ignores Range sends the whole file, which replaces the partial one; a
+        // file that is not there is asked for again only after a pause.
+        string sWhole = Local("/UserData/BigFiles/whole.mp3");
+        File.WriteAllBytes(sWhole, aServerFile[..5000]);
+        File.WriteAllText(Local("/UserData/BigFiles/whole.json"), "{ \"sServerPath\": \"/audios/whole.mp3\", \"sClientPath\": \"/UserData/BigFiles/whole.mp3\", \"iFileSize\": " + aServerFile.Length + " }");
+        int iMissing = 0;
+        WithServer(o =>
+        {
+            bool bMissing = o.Request.Url.AbsolutePath == "/files/audios/missing.mp3";
+            bool bThere = o.Request.Url.AbsolutePath == "/files/audios/whole.mp3" || bMissing && Interlocked.Increment(ref iMissing) > 1;
+            FakeServer.Reply(o, bThere ? 200 : 404, bThere ? aServerFile : Array.Empty<byte>());
+        }, () =>
+        {
+            Run(async () =>
+            {
+                await BigFiles.Init();
+                await BigFiles.AddToBigFiles(new JObject { ["sServerPath"] = "/audios/missing.mp3", ["iFileSize"] = aServerFile.Length }, "/UserData/BigFiles");
+                BigFiles.DownloadAll();
+            });
+            Until(() => iMissing == 1, "the missing file's request");
+            Thread.Sleep(1000);
+            Assert.Equal(1, iMissing);
+            Until(() => BigFiles.aBigFiles.All(o => (string)o["sDownloadStatus"] == "Done"), "the two files");
+            Assert.Equal(aServerFile, File.ReadAllBytes(sWhole));
+            Assert.Equal(aServerFile, File.ReadAllBytes(Local("/UserData/BigFiles/missing.mp3")));
+        });
     }
 
     [Fact]
