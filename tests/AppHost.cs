@@ -51,15 +51,17 @@ static class AppHost
         AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(sLocalFolder, true);
         Environment.SetEnvironmentVariable(ApplicationData.sFolderVariable, sLocalFolder);
         StartServer();
+        // The start screen is the one that the UI thread settles on first once Land shows the
+        // status, before any reply, such as the notifications, can cover it.
+        CoreDispatcher.Idle += () =>
+        {
+            if (aStartScreen == null && Land.oLand.bInitialized && (string)Land.oButtonTip.Content == Languages.Translate((string)Settings.jSettings["sStatus"]))
+                aStartScreen = Screen.Elements().Select(Screen.Text).ToList();
+        };
         new Thread(() => Application.Start(p => new App())) { IsBackground = true }.Start();
         var oClock = Stopwatch.StartNew();
         while (CoreDispatcher.oCurrent == null && oClock.Elapsed.TotalSeconds < 10) Thread.Sleep(20);
-        Until(() =>
-        {
-            if (!Land.oLand.bInitialized || (string)Land.oButtonTip.Content != Languages.Translate((string)Settings.jSettings["sStatus"])) return false;
-            aStartScreen = Screen.Elements().Select(Screen.Text).ToList();
-            return true;
-        }, "the start");
+        Until(() => aStartScreen != null, "the start");
         Until(() => ServerLogs().Any(o => o.Kind == "client") && ServerLogs().Any(o => o.Kind == "page"), "the start's logs");
         aStartLogs = ServerLogs();
         Until(() => TipPage().StartsWith(Languages.Translate("Notifications")), "the start's notifications");
