@@ -28,16 +28,12 @@ namespace TorsaTra
       await InitWaiting("/UserData/BigFiles");
     }
 
-  // -- C0324 Big Files Waiting
-
     public static async Task InitWaiting(string sFolder)
     {
       List<string> aFiles = await mCFile.GetFiles(sFolder,true);
       for (int iIndexFile = 0; iIndexFile < aFiles.Count; iIndexFile++)
       {
         string sFile = aFiles[iIndexFile];
-
-  // -- J0324 Big File Info
 
         if (mCFile.GetFileType(sFile) == "json")
         {
@@ -65,11 +61,7 @@ namespace TorsaTra
       // The lock is held for the whole scan and start loop, so status counts cannot change halfway
       // through.
       oLock.Lock();
-  // -- V0324 Concurrent Number
-
       int iConcurrentNumber = (int)jSettings["jBigFiles"]["iConcurrentNumber"];
-
-  // -- J0324 Check Big Files
 
       int iWaiting = 0;
       int iDownloading = 0;
@@ -86,8 +78,6 @@ namespace TorsaTra
           iDownloading++;
         }
       }
-
-  // -- I0324 Get Next
 
       int iMinNext = Math.Min(iConcurrentNumber - iDownloading,iWaiting);
       // New starts equal the free slots, limited by how many files are waiting. With
@@ -109,8 +99,6 @@ namespace TorsaTra
         jHttpOption["iDoneSize"] = jBigFile["iDoneSize"];
         jHttpOption["iBigFileIndex"] = iBigFileIndex;
 
-  // -- N0324 Space Waiting
-
         Int64 iAvailableSpace = mCStorage.GetAvailableSpace();
         // The whole file size is compared with free space, not just the bytes that remain.
         if ((int)jHttpOption["iFileSize"] > iAvailableSpace)
@@ -124,12 +112,8 @@ namespace TorsaTra
           break;
         }
 
-  // ++ T0324 Start Download
-
         Threads.StartThread("Download",jHttpOption);
       }
-  // ** C0324 Release Lock
-
       oLock.Unlock();
     }
 
@@ -143,12 +127,8 @@ namespace TorsaTra
       DownloadAll();
     }
 
-  // -- C0324 Big Files Download
-
     public async static void Download(JObject jHttpOption)
     {
-  // -- V0324 Variable
-
       int iBigFileIndex = (int)jHttpOption["iBigFileIndex"];
       string sUrl = jHttpOption["sUrl"].ToString();
       string sClientPath;
@@ -162,13 +142,8 @@ namespace TorsaTra
       int iOffTo;
       string sRange;
 
-  // -- V0324 Try
-
       try
       {
-
-  // -- J0324 ClientPath
-
         sClientPath = jHttpOption["sClientPath"].ToString();
         if (await mCFile.IsFile(sClientPath) == false)
         {
@@ -177,8 +152,6 @@ namespace TorsaTra
         // The leading slash is dropped and separators become backslashes to form a path relative
         // to the app folder.
         sfFile = await mCBase.GetAppFolder().GetFileAsync(sClientPath.Substring(1).Replace("/","\\"));
-
-  // -- J0324 Range
 
         iFileSize = (int)jHttpOption["iFileSize"];
         iDoneSize = (int)jHttpOption["iDoneSize"];
@@ -192,8 +165,6 @@ namespace TorsaTra
         // offset iOffTo.
         sRange = "bytes=" + iOffFrom + "-" + (iOffTo - 1);
 
-  // -- J0324 Request
-
         using HttpClient hClient = new HttpClient();
         using HttpRequestMessage hRequest = new HttpRequestMessage();
         hRequest.RequestUri = new Uri(sUrl);
@@ -201,13 +172,8 @@ namespace TorsaTra
         using HttpResponseMessage hResponse = await hClient.SendAsync(hRequest);
         Int32 iStatus = (int)hResponse.StatusCode;
 
-  // -- V0324 Success
-
         if (iStatus == 200 || iStatus == 206)
         {
-
-  // ++ J0324 Add Range
-
           sInputStream = await hResponse.Content.ReadAsStreamAsync();
           sOutputStream = await sfFile.OpenStreamForWriteAsync();
           using (sOutputStream)
@@ -220,11 +186,7 @@ namespace TorsaTra
             iDoneSize = (int)sOutputStream.Length;
           }
           
-  // ** V0324 Variable
-
           sOutputStream = null;
-
-  // ** J0324 Update Job
 
           oLock.Lock();
           // The count is the file's length on disk, so a short or whole-file reply keeps it true.
@@ -234,19 +196,11 @@ namespace TorsaTra
           aBigFiles[iBigFileIndex]["sDownloadStatus"] = iStatus == 206 && (int)aBigFiles[iBigFileIndex]["iFileSize"] > (int)aBigFiles[iBigFileIndex]["iDoneSize"] ? "Waiting" : "Done";
           oLock.Unlock();
 
-  // -- J0324 Check More
-
           DownloadAll_Result();
           sInputStream = null;
         }
-
-  // ** C0324 Status Incorrect
-
         else
         {
-
-  // ++ J0324 Error Handle
-
           await Task.Delay(iRetryDelay);
           oLock.Lock();
           // After iRetryDelay, a non-success status puts the file back in the queue and triggers
@@ -254,24 +208,14 @@ namespace TorsaTra
           aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
           oLock.Unlock();
 
-  // -- J0324 Check More
-
           DownloadAll_Timeout();
         }
-
-  // ** V0324 Variable
 
         sClientPath = null;
         sfFile = null;
       }
-
-  // ** C0324 Download Timeout
-
       catch (Exception)
       {
-
-  // ++ J0324 Error Handle
-
         await Task.Delay(iRetryDelay);
         oLock.Lock();
         // Any exception is handled the same way as a bad status: after iRetryDelay the file is
@@ -279,13 +223,9 @@ namespace TorsaTra
         aBigFiles[iBigFileIndex]["sDownloadStatus"] = "Waiting";
         oLock.Unlock();
 
-  // -- J0324 Check More
-
         DownloadAll_Timeout();
       }
     }
-
-  // -- C0324 Add To Big Files
 
     public async static Task AddToBigFiles(JObject jFile,string sFolder)
     {
