@@ -133,8 +133,8 @@ namespace TorsaTra
       string sUrl = jHttpOption["sUrl"].ToString();
       string sClientPath;
       StorageFile sfFile;
-      Stream sInputStream;
-      Stream sOutputStream;
+      Stream oInputStream;
+      Stream oOutputStream;
       int iFileSize;
       int iDoneSize;
       int iAppendSize;
@@ -174,19 +174,19 @@ namespace TorsaTra
 
         if (iStatus == 200 || iStatus == 206)
         {
-          sInputStream = await hResponse.Content.ReadAsStreamAsync();
-          sOutputStream = await sfFile.OpenStreamForWriteAsync();
-          using (sOutputStream)
+          oInputStream = await hResponse.Content.ReadAsStreamAsync();
+          oOutputStream = await sfFile.OpenStreamForWriteAsync();
+          using (oOutputStream)
           {
             // A 206 chunk is written from iOffFrom, over any bytes that a broken earlier copy
             // left behind; a 200 reply holds the whole file, so it replaces what is on disk.
-            sOutputStream.SetLength(iStatus == 206 ? iOffFrom : 0);
-            sOutputStream.Seek(0, SeekOrigin.End);
-            await sInputStream.CopyToAsync(sOutputStream);
-            iDoneSize = (int)sOutputStream.Length;
+            oOutputStream.SetLength(iStatus == 206 ? iOffFrom : 0);
+            oOutputStream.Seek(0, SeekOrigin.End);
+            await oInputStream.CopyToAsync(oOutputStream);
+            iDoneSize = (int)oOutputStream.Length;
           }
           
-          sOutputStream = null;
+          oOutputStream = null;
 
           oLock.Lock();
           // The count is the file's length on disk, so a short or whole-file reply keeps it true.
@@ -197,7 +197,7 @@ namespace TorsaTra
           oLock.Unlock();
 
           DownloadAll_Result();
-          sInputStream = null;
+          oInputStream = null;
         }
         else
         {

@@ -14,86 +14,86 @@ namespace TorsaTra
         {
             // Only files with the json type are checked here, so the mp3 songs beside them are
             // never parsed; a song is removed only through its json companion.
-            List<string> lstFiles = await mCFile.GetFiles("/AppData/BigFiles", true);
-            foreach (string lstFile in lstFiles)
+            List<string> aFiles = await mCFile.GetFiles("/AppData/BigFiles", true);
+            foreach (string sFile in aFiles)
             {
-                if (mCFile.GetFileType(lstFile) == "json")
+                if (mCFile.GetFileType(sFile) == "json")
                 {
-                    String strDataFilePath = "/AppData/BigFiles/" + lstFile;
+                    String sFilePath = "/AppData/BigFiles/" + sFile;
 
-                    if (await mCJson.IsJsonFile(strDataFilePath) == false)
+                    if (await mCJson.IsJsonFile(sFilePath) == false)
                     {
                         // if the json file is corupted delete it and its song from big files folders
-                        await mCFile.DeleteFile(strDataFilePath);
+                        await mCFile.DeleteFile(sFilePath);
                         // Replace changes every ".json" in the path, so "a.json" becomes "a.mp3",
                         // the song stored under the same name.
-                        strDataFilePath = strDataFilePath.Replace(".json", ".mp3");
-                        await mCFile.DeleteFile(strDataFilePath);
+                        sFilePath = sFilePath.Replace(".json", ".mp3");
+                        await mCFile.DeleteFile(sFilePath);
                     }
                 }
             }
 
             // Unlike the BigFiles folders, every file here is checked with no type filter,
             // whatever its extension.
-            lstFiles = await mCFile.GetFiles("/AppData/UpdatedFiles", true);
-            foreach (string lstFile in lstFiles)
+            aFiles = await mCFile.GetFiles("/AppData/UpdatedFiles", true);
+            foreach (string sFile in aFiles)
             {
-                String strDataFilePath = "/AppData/UpdatedFiles/" + lstFile;
+                String sFilePath = "/AppData/UpdatedFiles/" + sFile;
 
-                if (await mCJson.IsJsonFile(strDataFilePath) == false)
+                if (await mCJson.IsJsonFile(sFilePath) == false)
                 {
                     // if the json file is corupted delete it and its time file from updated files folder
-                    await mCFile.DeleteFile(strDataFilePath);
+                    await mCFile.DeleteFile(sFilePath);
                     // The time file shares the json file's name, so "a.json" becomes "a.time".
-                    strDataFilePath = strDataFilePath.Replace(".json", ".time");
-                    await mCFile.DeleteFile(strDataFilePath);
-                    strDataFilePath = strDataFilePath.Replace(".time", ".json");
-                    await mCFile.DeleteFile(strDataFilePath);
+                    sFilePath = sFilePath.Replace(".json", ".time");
+                    await mCFile.DeleteFile(sFilePath);
+                    sFilePath = sFilePath.Replace(".time", ".json");
+                    await mCFile.DeleteFile(sFilePath);
                 }
             }
 
             // Same rule as /AppData/BigFiles: only json files are checked, and each bad one takes
             // its mp3 with it.
-            lstFiles = await mCFile.GetFiles("/UserData/BigFiles", true);
-            foreach (string lstFile in lstFiles)
+            aFiles = await mCFile.GetFiles("/UserData/BigFiles", true);
+            foreach (string sFile in aFiles)
             {
-                if (mCFile.GetFileType(lstFile) == "json")
+                if (mCFile.GetFileType(sFile) == "json")
                 {
-                    String strDataFilePath = "/UserData/BigFiles/" + lstFile;
+                    String sFilePath = "/UserData/BigFiles/" + sFile;
 
-                    if (await mCJson.IsJsonFile(strDataFilePath) == false)
+                    if (await mCJson.IsJsonFile(sFilePath) == false)
                     {
                         // if the json file is corupted delete it and its song from big files folders
-                        await mCFile.DeleteFile(strDataFilePath);
-                        strDataFilePath = strDataFilePath.Replace(".json", ".mp3");
-                        await mCFile.DeleteFile(strDataFilePath);
+                        await mCFile.DeleteFile(sFilePath);
+                        sFilePath = sFilePath.Replace(".json", ".mp3");
+                        await mCFile.DeleteFile(sFilePath);
                     }
                 }
             }
 
             // Cookies and playlists have no companion files, so only the bad file itself is
             // deleted.
-            lstFiles = await mCFile.GetFiles("/UserData/Cookies", true);
-            foreach (string lstFile in lstFiles)
+            aFiles = await mCFile.GetFiles("/UserData/Cookies", true);
+            foreach (string sFile in aFiles)
             {
-                String strDataFilePath = "/UserData/Cookies/" + lstFile;
+                String sFilePath = "/UserData/Cookies/" + sFile;
 
-                if (await mCJson.IsJsonFile(strDataFilePath) == false)
+                if (await mCJson.IsJsonFile(sFilePath) == false)
                 {
                     // if the json file is corupted delete it
-                    await mCFile.DeleteFile(strDataFilePath);
+                    await mCFile.DeleteFile(sFilePath);
                 }
             }
 
-            lstFiles = await mCFile.GetFiles("/UserData/Playlists", true);
-            foreach (string lstFile in lstFiles)
+            aFiles = await mCFile.GetFiles("/UserData/Playlists", true);
+            foreach (string sFile in aFiles)
             {
-                String strDataFilePath = "/UserData/Playlists/" + lstFile;
+                String sFilePath = "/UserData/Playlists/" + sFile;
 
-                if (await mCJson.IsJsonFile(strDataFilePath) == false)
+                if (await mCJson.IsJsonFile(sFilePath) == false)
                 {
                     // if the json file is corupted delete it
-                    await mCFile.DeleteFile(strDataFilePath);
+                    await mCFile.DeleteFile(sFilePath);
                 }
             }
         }

@@ -26,8 +26,8 @@ namespace TorsaTra
 					aHttpContent.Add("jOption", jHttpOption["jOption"].ToString());
 				}
 				var oHttpContent = new FormUrlEncodedContent(aHttpContent);
-				using var oHttpClint = new HttpClient();
-				using var oResponse = await oHttpClint.PostAsync(oUri, oHttpContent);
+				using var oHttpClient = new HttpClient();
+				using var oResponse = await oHttpClient.PostAsync(oUri, oHttpContent);
 				await Http.HandleResult(oResponse, jHttpOption);
 			}
 			catch(System.Exception)
@@ -41,8 +41,8 @@ namespace TorsaTra
 			try
 			{
 				var oUri = new System.Uri(jHttpOption["sUrl"].ToString());
-				using HttpClient oHttpClint = new HttpClient();
-				using var oResponse = await oHttpClint.GetAsync(oUri);
+				using HttpClient oHttpClient = new HttpClient();
+				using var oResponse = await oHttpClient.GetAsync(oUri);
 				await Http.HandleResult(oResponse, jHttpOption);
 			}
 			catch(System.Exception)

@@ -27,17 +27,17 @@ namespace TorsaTra
 			{
 				string sTip = Languages.Translate( "Notifications" ) + mCBase.s1LineFeed;
 
-				JArray a2 = ( JArray ) jResult[ "a2Notifications" ];
+				JArray a2Notifications = ( JArray ) jResult[ "a2Notifications" ];
 
 				// Each inner array becomes a block of translated lines with a blank line after it.
 				// Two groups of one item each give the header plus four lines.
-				for( int n = 0; n < a2.Count; n++ )
+				for( int n = 0; n < a2Notifications.Count; n++ )
 				{
-					JArray a1 = ( JArray ) a2[ n ];
+					JArray aNotifications = ( JArray ) a2Notifications[ n ];
 
-					for( int n2 = 0; n2 < a1.Count; n2++ )
+					for( int n2 = 0; n2 < aNotifications.Count; n2++ )
 					{
-						sTip += ( ( object ) Settings.jSettings[ "sCurrentOption" ] ).ToString() + " " + Languages.Translate( ( ( object ) a1[ n2 ] ).ToString() ) + mCBase.s1LineFeed;
+						sTip += ( ( object ) Settings.jSettings[ "sCurrentOption" ] ).ToString() + " " + Languages.Translate( ( ( object ) aNotifications[ n2 ] ).ToString() ) + mCBase.s1LineFeed;
 					}
 				
 					sTip += mCBase.s1LineFeed;

@@ -55,41 +55,41 @@ namespace TorsaTra
 
             // Each button's style object is zoomed in place before the buttons are built from it,
             // so Init reads the already-scaled values.
-            JObject jButton = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageAbout"];
-            Sizes.ZoomUi((JObject)jButton["jButtonVersion"], "Border", "Border");
-            Sizes.ZoomUi((JObject)jButton["jButtonAuthor"], "Border", "Border");
-            Sizes.ZoomUi((JObject)jButton["jButtonEmail"], "Border", "Border");
-            Sizes.ZoomUi((JObject)jButton["jButtonWebsite"], "Border", "Border");
-            Sizes.ZoomUi((JObject)jButton["jButtonStatus"], "Border", "Border");
+            JObject jPageAbout = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageAbout"];
+            Sizes.ZoomUi((JObject)jPageAbout["jButtonVersion"], "Border", "Border");
+            Sizes.ZoomUi((JObject)jPageAbout["jButtonAuthor"], "Border", "Border");
+            Sizes.ZoomUi((JObject)jPageAbout["jButtonEmail"], "Border", "Border");
+            Sizes.ZoomUi((JObject)jPageAbout["jButtonWebsite"], "Border", "Border");
+            Sizes.ZoomUi((JObject)jPageAbout["jButtonStatus"], "Border", "Border");
 
 
             // Only the version and website buttons get click handlers; author, e-mail and status
             // just display text.
             oButtonVersion.Init(-1, 
-                mCBaseForPlatform.GetTextHeight((JObject)jButton["jButtonVersion"], "Margin"), 
+                mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonVersion"], "Margin"), 
                 3, -1, 
                 0, 0, 
                 oPage, 
-                (JObject)jButton["jButtonVersion"], 
+                (JObject)jPageAbout["jButtonVersion"], 
                 new RoutedEventHandler(ClickVersion));
             oButtonAuthor.Init(-1,
-                mCBaseForPlatform.GetTextHeight((JObject)jButton["jButtonAuthor"], "Margin"),
+                mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonAuthor"], "Margin"),
                 3, -1,
                 1, 0,
                 oPage,
-                (JObject)jButton["jButtonAuthor"]);
+                (JObject)jPageAbout["jButtonAuthor"]);
             oButtonEmail.Init(-1,
-                mCBaseForPlatform.GetTextHeight((JObject)jButton["jButtonEmail"], "Margin"),
+                mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonEmail"], "Margin"),
                 3, -1,
                 2, 0,
                 oPage,
-                (JObject)jButton["jButtonEmail"]);
+                (JObject)jPageAbout["jButtonEmail"]);
             oButtonWebsite.Init(-1,
-                mCBaseForPlatform.GetTextHeight((JObject)jButton["jButtonWebsite"], "Margin"),
+                mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonWebsite"], "Margin"),
                 3, -1,
                 3, 0,
                 oPage,
-                (JObject)jButton["jButtonWebsite"],
+                (JObject)jPageAbout["jButtonWebsite"],
                 new RoutedEventHandler(ClickWebsite));
             // The status button passes -1 for its height instead of a text height, and uses 3 in
             // the slot where the other buttons pass -1.
@@ -97,7 +97,7 @@ namespace TorsaTra
                 3, 3,
                 4, 0,
                 oPage,
-                (JObject)jButton["jButtonStatus"]);
+                (JObject)jPageAbout["jButtonStatus"]);
         }
 
 

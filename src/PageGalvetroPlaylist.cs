@@ -28,17 +28,17 @@ namespace TorsaTra
             Pages.AddPage("PageGalvetroPlaylist", oPage);
 
             //---------- Sizes
-            var jUiHPPGalvetroPlaylist = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageGalvetroPlaylist"];
-            Sizes.ZoomUi((JObject)jUiHPPGalvetroPlaylist["jButtonName"], "Border", "Border");
+            var jPageGalvetroPlaylist = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageGalvetroPlaylist"];
+            Sizes.ZoomUi((JObject)jPageGalvetroPlaylist["jButtonName"], "Border", "Border");
 
             //---------- Results
-            var jui = (JObject)jUiHPPGalvetroPlaylist["jAreaResults"];
-            Sizes.ZoomUi((JObject)jui["jButtonNumber"], "Border", "Border");
-            Sizes.ZoomUi((JObject)jui["jButtonDetail"], "Border", "Border");
-            Sizes.ZoomUi((JObject)jui["jButtonOperation"], "Border", "Border");
+            var jAreaResults = (JObject)jPageGalvetroPlaylist["jAreaResults"];
+            Sizes.ZoomUi((JObject)jAreaResults["jButtonNumber"], "Border", "Border");
+            Sizes.ZoomUi((JObject)jAreaResults["jButtonDetail"], "Border", "Border");
+            Sizes.ZoomUi((JObject)jAreaResults["jButtonOperation"], "Border", "Border");
 
             //---------- Appoint elements
-            oButtonName.Init(-1, -1, 3, -1, 0, 0, oPage, (JObject)jUiHPPGalvetroPlaylist["jButtonName"]);
+            oButtonName.Init(-1, -1, 3, -1, 0, 0, oPage, (JObject)jPageGalvetroPlaylist["jButtonName"]);
             oAreaResults.Init(1, 0, oPage);
         }
 
@@ -60,26 +60,26 @@ namespace TorsaTra
             // A silent background refresh (bRefreshUi false) shows no tip and no error, but it
             // still saves the file and can update the play queue.
             if (bRefreshUi) LandTip.ShowTranslatedTip("DownloadingData");
-            var jOptionHandleClick = new JObject();
+            var jHttpOption = new JObject();
 
             //---------- Common
-            jOptionHandleClick["sUrl"] = Settings.jSettings["jServers"]["sTorsaTra"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/playlists/galvetro";
+            jHttpOption["sUrl"] = Settings.jSettings["jServers"]["sTorsaTra"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/playlists/galvetro";
             // The callback name selects DownloadCloudPlaylist_Result or _Timeout when the Post
             // thread finishes. jCallback carries bRefreshUi through to them.
-            jOptionHandleClick["sCallback"] = "PageGalvetroPlaylist.DownloadCloudPlaylist";
+            jHttpOption["sCallback"] = "PageGalvetroPlaylist.DownloadCloudPlaylist";
 
             //---------- Fields
             var jOption = new JObject();
             var jOptionRecordset = new JObject();
             This.FillRecordset(jOptionRecordset);
             jOption["rs"] = jOptionRecordset;
-            jOptionHandleClick["jOption"] = jOption;
+            jHttpOption["jOption"] = jOption;
 
             var jCallback = new JObject();
             jCallback["bRefreshUi"] = bRefreshUi;
-            jOptionHandleClick["jCallback"] = jCallback;
+            jHttpOption["jCallback"] = jCallback;
 
-            Threads.StartThread("Post", jOptionHandleClick);
+            Threads.StartThread("Post", jHttpOption);
         }
 
         public static async Task DownloadCloudPlaylist_Result(JObject jResult)
@@ -138,30 +138,30 @@ namespace TorsaTra
             {
                 var jPlaylist = await mCJson.FileToJson(sFilePath);
                 var aAudios = (JArray)jPlaylist["aAudios"];
-                var lAudios = aAudios.Count;
+                var iAudios = aAudios.Count;
                 // With an empty list the results area is hidden, so no rows from an earlier load
                 // stay; with no file it is left as it is.
-                if (lAudios > 0)
+                if (iAudios > 0)
                 {
                     oAreaResults.Show();
 
                     //---------- Add all cells
                     var oArea = new mCArea();
-                    oArea.AddCell(lAudios, 3);
+                    oArea.AddCell(iAudios, 3);
                     oArea.SetColumnWidth(0, 0, GridUnitType.Auto);
                     oArea.SetColumnWidth(1, 1, GridUnitType.Star);
                     oArea.SetColumnWidth(2, 0, GridUnitType.Auto);
 
                     //---------- Rows
                     var jUi = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageGalvetroPlaylist"]["jAreaResults"];
-                    // Rows run from the last track to the first, so grid row j = lAudios - i - 1
+                    // Rows run from the last track to the first, so grid row j = iAudios - i - 1
                     // shows track i. For 3 tracks, track 2 lands in row 0 and track 0 in row 2, so
                     // the newest entry is on top.
-                    for (var i = lAudios - 1; i >= 0; i--)
+                    for (var i = iAudios - 1; i >= 0; i--)
                     {
                         // The row is reversed, but the index into aAudios is not, so number,
                         // detail and operation buttons all point to the same track.
-                        var j = lAudios - i - 1;
+                        var j = iAudios - i - 1;
                         oArea.SetRowHeight(i, 0, GridUnitType.Auto);
 
                         //---------- Count
@@ -169,7 +169,7 @@ namespace TorsaTra
                         oButtonNumber.Init(-1, -1, -1, 3, j, 0, oArea, (JObject)jUi["jButtonNumber"]);
                         // The number is padded to the width of the track count. With 120 tracks,
                         // track 7 shows as "007".
-                        oButtonNumber.SetText(mCBase.FillZero(i + 1, lAudios.ToString().Length));
+                        oButtonNumber.SetText(mCBase.FillZero(i + 1, iAudios.ToString().Length));
 
                         //=================== Detail ===================
                         //---------- Title
@@ -222,11 +222,11 @@ namespace TorsaTra
         {
             This.HandleClick();
             LandTip.ShowTranslatedTip("UploadingData");
-            var jOptionHandleClick = new JObject();
+            var jHttpOption = new JObject();
 
             //---------- Common
-            jOptionHandleClick["sUrl"] = Settings.jSettings["jServers"]["sTorsaTra"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/playlists/add-to";
-            jOptionHandleClick["sCallback"] = "PageGalvetroPlaylist.AddToMyPlaylist";
+            jHttpOption["sUrl"] = Settings.jSettings["jServers"]["sTorsaTra"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/playlists/add-to";
+            jHttpOption["sCallback"] = "PageGalvetroPlaylist.AddToMyPlaylist";
 
             //---------- Recordset
             var bIsResident = Resident.IsResident();
@@ -242,9 +242,9 @@ namespace TorsaTra
             //---------- More fields
             jOption["sAudioId"] = sAudioId;
 
-            jOptionHandleClick["jOption"] = jOption;
+            jHttpOption["jOption"] = jOption;
 
-            Threads.StartThread("Post", jOptionHandleClick);
+            Threads.StartThread("Post", jHttpOption);
         }
 
         public static async Task AddToMyPlaylist_Result(JObject jResult)

@@ -237,10 +237,10 @@ namespace TorsaTra
         {
             int iMin = (int)Settings.jSettings["jEdit"]["jSingleLine"]["iMin"];
             int iMax = (int)Settings.jSettings["jEdit"]["jSingleLine"]["iMax"];
-            string s1 = oEdit.GetText();
+            string sText = oEdit.GetText();
             // Both limits are inclusive. With iMin 6 and iMax 20, a length of 5 or 21 is rejected,
             // while 6 and 20 pass. An empty field fails whenever iMin is above zero.
-            if (s1.Length < iMin || s1.Length > iMax)
+            if (sText.Length < iMin || sText.Length > iMax)
             {
                 LandTip.ShowTip(Languages.Translate(sTip) + Languages.Translate(":") + Convert.ToString(iMin) + "-" + Convert.ToString(iMax));
                 return true;

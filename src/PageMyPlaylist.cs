@@ -61,9 +61,9 @@ namespace TorsaTra
 
             bool bIsResident = Resident.IsResident();
             JObject jOption = new JObject();
-            JObject joOption = new JObject();
-            This.FillRecordset(joOption);
-            jOption["rs"] = joOption;
+            JObject jRecordset = new JObject();
+            This.FillRecordset(jRecordset);
+            jOption["rs"] = jRecordset;
             jOption["bIsResident"] = bIsResident;
             if (bIsResident == false)
             {
@@ -162,13 +162,13 @@ namespace TorsaTra
                 if (iAudios > 0)
                 {
                     oAreaResults.Show();
-                    mCArea oPosts = new mCArea();
+                    mCArea oArea = new mCArea();
                     // There is one row per song and three columns: number, details and minus
                     // button.
-                    oPosts.AddCell(iAudios, 3);
-                    oPosts.SetColumnWidth(0, 0, GridUnitType.Auto);
-                    oPosts.SetColumnWidth(1, 1, GridUnitType.Star);
-                    oPosts.SetColumnWidth(2, 0, GridUnitType.Auto);
+                    oArea.AddCell(iAudios, 3);
+                    oArea.SetColumnWidth(0, 0, GridUnitType.Auto);
+                    oArea.SetColumnWidth(1, 1, GridUnitType.Star);
+                    oArea.SetColumnWidth(2, 0, GridUnitType.Auto);
 
                     JObject jAreaResults = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageMyPlaylist"]["jAreaResults"];
                     // Rows are filled in reverse so the last song in the file gets row 0 and the
@@ -176,10 +176,10 @@ namespace TorsaTra
                     // row 2.
                     for (int i = iAudios - 1; i >= 0; i--)
                     {
-                        oPosts.SetRowHeight(i, 0, GridUnitType.Auto);
+                        oArea.SetRowHeight(i, 0, GridUnitType.Auto);
 
                         mCButton oButtonNumber = new mCButton();
-                        oButtonNumber.Init(-1, -1, -1, 3, iAudios - i - 1, 0, oPosts, (JObject)jAreaResults["jButtonNumber"]);
+                        oButtonNumber.Init(-1, -1, -1, 3, iAudios - i - 1, 0, oArea, (JObject)jAreaResults["jButtonNumber"]);
                         // The label is the song's position in the file, not its row, padded to the
                         // digit count of the total. With 12 songs the labels run "12" down to
                         // "01".
@@ -190,7 +190,7 @@ namespace TorsaTra
                         sAudio += mCBase.s1LineFeed + jaAudios[i]["iYear"].ToString();
                         sAudio += mCBase.s1LineFeed + Languages.Translate(jaAudios[i]["sNote"].ToString());
                         mCButton oButtonDetail = new mCButton();
-                        oButtonDetail.Init(-1, -1, -1, -1, iAudios - i - 1, 1, oPosts, (JObject)jAreaResults["jButtonDetail"],
+                        oButtonDetail.Init(-1, -1, -1, -1, iAudios - i - 1, 1, oArea, (JObject)jAreaResults["jButtonDetail"],
                             new RoutedEventHandler(ClickDetail));
                         oButtonDetail.SetText(sAudio);
                         // This stores the array index, not the row, so PlayByIndex gets the song's
@@ -198,7 +198,7 @@ namespace TorsaTra
                         oButtonDetail.SetAttribute(i.ToString());
 
                         mCButton oButtonOperation = new mCButton();
-                        oButtonOperation.Init(-1, -1, -1, 3, iAudios - i - 1, 2, oPosts,
+                        oButtonOperation.Init(-1, -1, -1, 3, iAudios - i - 1, 2, oArea,
                             (JObject)jAreaResults["jButtonOperation"], new RoutedEventHandler(ClickOperation));
                         oButtonOperation.SetText(Languages.Translate("-"));
                         // The minus button carries the song's sId, which DeleteFromMyPlaylist
@@ -206,7 +206,7 @@ namespace TorsaTra
                         oButtonOperation.SetAttribute(jaAudios[i]["sId"].ToString());
                     }
 
-                    oAreaResults.ResetData(oPosts);
+                    oAreaResults.ResetData(oArea);
                 }
                 else
                 {
@@ -246,9 +246,9 @@ namespace TorsaTra
 
             bool bIsResident = Resident.IsResident();
             JObject jOption = new JObject();
-            JObject joOption = new JObject();
-            This.FillRecordset(joOption);
-            jOption["rs"] = joOption;
+            JObject jRecordset = new JObject();
+            This.FillRecordset(jRecordset);
+            jOption["rs"] = jRecordset;
             jOption["bIsResident"] = bIsResident;
             if (bIsResident == false)
             {

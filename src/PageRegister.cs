@@ -116,9 +116,9 @@ namespace TorsaTra
 
             // Posts on a background thread; sCallback names this method so the thread can route
             // the result to Register_Result or Register_Timeout.
-            var jThreadResume = new Newtonsoft.Json.Linq.JObject();
-            jThreadResume["sUrl"] = Settings.jSettings["jServers"]["sBase"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/residents/register";
-            jThreadResume["sCallback"] = "PageRegister.Register";
+            var jHttpOption = new Newtonsoft.Json.Linq.JObject();
+            jHttpOption["sUrl"] = Settings.jSettings["jServers"]["sBase"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/residents/register";
+            jHttpOption["sCallback"] = "PageRegister.Register";
             var jOption = new Newtonsoft.Json.Linq.JObject();
             var jRecordset = new Newtonsoft.Json.Linq.JObject();
             // Common fields are filled first; the e-mail, password and nickname set afterwards
@@ -128,8 +128,8 @@ namespace TorsaTra
             jRecordset["sPassword"] = oEditPassword.GetText();
             jRecordset["sNickname"] = oEditNickname.GetText();
             jOption["rs"] = jRecordset;
-            jThreadResume["jOption"] = jOption;
-            Threads.StartThread("Post", jThreadResume);
+            jHttpOption["jOption"] = jOption;
+            Threads.StartThread("Post", jHttpOption);
         }
 
         /// <summary>
@@ -170,10 +170,10 @@ namespace TorsaTra
 
             // With an empty array the tip shows only the heading.
             var sTipTranslated = Languages.Translate("TermsOfService") + mCBase.s1LineFeed;
-            var jResult = (Newtonsoft.Json.Linq.JArray)Settings.jSettings["aTermsOfService"];
-            for (var i = 0; i < jResult.Count; i++)
+            var aTermsOfService = (Newtonsoft.Json.Linq.JArray)Settings.jSettings["aTermsOfService"];
+            for (var i = 0; i < aTermsOfService.Count; i++)
             {
-                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(((Newtonsoft.Json.Linq.JValue)jResult[i]).ToString()) + mCBase.s1LineFeed;
+                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(((Newtonsoft.Json.Linq.JValue)aTermsOfService[i]).ToString()) + mCBase.s1LineFeed;
             }
 
             PageTip.ShowTip(sTipTranslated);
@@ -188,10 +188,10 @@ namespace TorsaTra
             LandTip.ShowTranslatedTip("PrivacyPolicies");
 
             var sTipTranslated = Languages.Translate("PrivacyPolicies") + mCBase.s1LineFeed;
-            var jResult = (Newtonsoft.Json.Linq.JArray)Settings.jSettings["aPrivacyPolicies"];
-            for (var i = 0; i < jResult.Count; i++)
+            var aPrivacyPolicies = (Newtonsoft.Json.Linq.JArray)Settings.jSettings["aPrivacyPolicies"];
+            for (var i = 0; i < aPrivacyPolicies.Count; i++)
             {
-                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(((Newtonsoft.Json.Linq.JValue)jResult[i]).ToString()) + mCBase.s1LineFeed;
+                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(((Newtonsoft.Json.Linq.JValue)aPrivacyPolicies[i]).ToString()) + mCBase.s1LineFeed;
             }
 
             PageTip.ShowTip(sTipTranslated);

@@ -91,9 +91,9 @@ namespace TorsaTra
             oButtonSeparator.Hide();
             oAreaResults.Hide();
 
-            var jThreadResume = new Newtonsoft.Json.Linq.JObject();
-            jThreadResume["sUrl"] = Settings.jSettings["jServers"]["sTorsaTra"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/audios/search";
-            jThreadResume["sCallback"] = "PageSearch.Search";
+            var jHttpOption = new Newtonsoft.Json.Linq.JObject();
+            jHttpOption["sUrl"] = Settings.jSettings["jServers"]["sTorsaTra"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/audios/search";
+            jHttpOption["sCallback"] = "PageSearch.Search";
             var jOption = new Newtonsoft.Json.Linq.JObject();
             var jaKeywords = new Newtonsoft.Json.Linq.JArray();
             // Splitting on single spaces keeps empty items for repeated spaces, e.g. "a  b" gives
@@ -107,8 +107,8 @@ namespace TorsaTra
                     jaKeywords.Add(saKeywords[i]);
             }
             jOption["aKeywords"] = jaKeywords;
-            jThreadResume["jOption"] = jOption;
-            Threads.StartThread("Post", jThreadResume);
+            jHttpOption["jOption"] = jOption;
+            Threads.StartThread("Post", jHttpOption);
         }
 
         public static void Search_Result(Newtonsoft.Json.Linq.JObject jResult)

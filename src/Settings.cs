@@ -23,17 +23,17 @@ namespace TorsaTra
         {
             // Load updated json from /AppData/UpdatedFiles.
             // If no such json, load default json from /AppData/InbuiltFiles.
-            String sFolder = @"/AppData/UpdatedFiles/Settings.json";
+            String sFile = @"/AppData/UpdatedFiles/Settings.json";
             // A saved server copy takes priority, so a downloaded update replaces the built-in
             // file on the next start without touching it.
-            if (await mCJson.IsJsonFile(sFolder))
+            if (await mCJson.IsJsonFile(sFile))
             {
-                jSettings = await mCJson.FileToJson(sFolder);
+                jSettings = await mCJson.FileToJson(sFile);
             }
             else
             {
-                sFolder = @"/AppData/InbuiltFiles/Settings.json";
-                jSettings = await mCJson.FileToJson(sFolder);
+                sFile = @"/AppData/InbuiltFiles/Settings.json";
+                jSettings = await mCJson.FileToJson(sFile);
             }
 
             // Give a session id.

@@ -37,9 +37,9 @@ namespace TorsaTra {
             DateTime oDateTime;
             oDateTime = DateTime.Now;
             TimeSpan oTicks = oDateTime.Subtract(DateTime.Parse("1970-1-1"));
-            double dMiliSeconds = Math.Round(oTicks.TotalMilliseconds);
+            double dMilliseconds = Math.Round(oTicks.TotalMilliseconds);
 
-            return dMiliSeconds.ToString() + Guid.NewGuid().ToString().Replace("-", "").ToUpper();
+            return dMilliseconds.ToString() + Guid.NewGuid().ToString().Replace("-", "").ToUpper();
         }
 
         public static int GenerateRandomInt(int iUpperLimit) {

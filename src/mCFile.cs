@@ -128,36 +128,36 @@ namespace TorsaTra
 
         public static async Task<List<string>> GetFiles(string sFolder, bool bAsc)
         {
-            List<string> MyList = new List<string>();
+            List<string> aNames = new List<string>();
 
             // A missing folder makes this throw to the caller, since nothing here catches it.
             StorageFolder folder = await mCBase.GetAppFolder().GetFolderAsync(sFolder.Substring(1).Replace("/", "\\"));
 
-            IReadOnlyList<StorageFile> FileList = await folder.GetFilesAsync();
+            IReadOnlyList<StorageFile> aFiles = await folder.GetFilesAsync();
 
-            for (Int32 i = 0; i < FileList.Count; i++)
+            for (Int32 i = 0; i < aFiles.Count; i++)
             {
-                MyList.Add(FileList[i].Name);
+                aNames.Add(aFiles[i].Name);
             }
 
             if (bAsc)
             {
                 // This uses culture-aware string comparison, not ordinal order. A descending list
                 // is the same comparison with its sign negated.
-                MyList.Sort((string x, string y) =>
+                aNames.Sort((string x, string y) =>
                 {
                     return x.CompareTo(y);
                 });
             }
             else
             {
-                MyList.Sort((string x, string y) =>
+                aNames.Sort((string x, string y) =>
                 {
                     return -(x.CompareTo(y));
                 });
             }
 
-            return (MyList);
+            return (aNames);
         }
 
         public static async Task StringToFile(string str, string sFile)
