@@ -55,7 +55,7 @@ namespace TorsaTra
 		{
 			// Only 200 counts as success; any other status, even another 2xx, is reported as a
 			// timeout.
-			if((int)response.StatusCode==(int)HttpStatusCode.OK)
+			if(response.StatusCode==HttpStatusCode.OK)
 			{
 				string sHttpResult =await response.Content.ReadAsStringAsync();
 				if(mCJson.IsJson(sHttpResult))

@@ -43,10 +43,8 @@ namespace TorsaTra
 		{
 			string sCallback;
 
-			// The cast to object makes the JToken's own ToString run, giving the raw string value
-			// of the token.
-			sCallback = ( ( object ) jMessage[ "sCallback" ] ).ToString();
-			JObject jResult = mCJson.StringToJson( ( ( object ) jMessage[ "sMessage" ] ).ToString() );
+			sCallback = jMessage[ "sCallback" ].ToString();
+			JObject jResult = mCJson.StringToJson( jMessage[ "sMessage" ].ToString() );
 
 			// After settings are applied, audio download starts with the same result, so it sees
 			// the updated settings.

@@ -23,7 +23,7 @@ namespace TorsaTra
 		public static void Update_Result( JObject jResult )
 		{
 			// Only a status of exactly "Yes" shows a tip. Any other reply is dropped silently.
-			if( ( ( object ) jResult[ "sStatus" ] ).ToString() == "Yes" )
+			if( jResult[ "sStatus" ].ToString() == "Yes" )
 			{
 				string sTip = Languages.Translate( "Notifications" ) + mCBase.s1LineFeed;
 
@@ -37,7 +37,7 @@ namespace TorsaTra
 
 					for( int n2 = 0; n2 < aNotifications.Count; n2++ )
 					{
-						sTip += ( ( object ) Settings.jSettings[ "sCurrentOption" ] ).ToString() + " " + Languages.Translate( ( ( object ) aNotifications[ n2 ] ).ToString() ) + mCBase.s1LineFeed;
+						sTip += Settings.jSettings[ "sCurrentOption" ].ToString() + " " + Languages.Translate( aNotifications[ n2 ].ToString() ) + mCBase.s1LineFeed;
 					}
 				
 					sTip += mCBase.s1LineFeed;

@@ -46,7 +46,7 @@ namespace TorsaTra
 
 
             JObject jButton = (JObject)Settings.jSettings["jUi"]["jTao"]["jHuman"]["jPageLanguages"]["jButtonLanguage"];
-            Sizes.ZoomUi((JObject)jButton, "Border", "Border");
+            Sizes.ZoomUi(jButton, "Border", "Border");
             for (int i = 0; i < aTypes.Count; i++)
             {
                 oPage.SetRowHeight(i, 0, GridUnitType.Auto);
@@ -54,11 +54,11 @@ namespace TorsaTra
 
                 mCButton oButtonLanguage = new mCButton();
                 oButtonLanguage.Init(-1,
-                    mCBaseForPlatform.GetTextHeight((JObject)jButton, "Margin"),
+                    mCBaseForPlatform.GetTextHeight(jButton, "Margin"),
                     3, -1,
                     i, 0,
                     oPage,
-                    (JObject)jButton,
+                    jButton,
                     new RoutedEventHandler(ClickLanguage));
                 // The current language is marked by appending the sCurrentOption suffix to its
                 // name.

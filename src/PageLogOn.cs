@@ -92,7 +92,7 @@ namespace TorsaTra
             LandTip.ShowTranslatedTip("LoggingOn");
 
             JObject jSend = new JObject();
-            jSend["sUrl"] = (string)Settings.jSettings["jServers"]["sBase"] + "/" + (string)Settings.jSettings["jVersions"]["sApi"] + "/residents/log-on";
+            jSend["sUrl"] = Settings.jSettings["jServers"]["sBase"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/residents/log-on";
             // The callback name shares its prefix with LogOn_Result and LogOn_Timeout below, so
             // keep these names in step if any of them is renamed.
             jSend["sCallback"] = "PageLogOn.LogOn";
@@ -145,7 +145,7 @@ namespace TorsaTra
             if (Resident.IsResident())
             {
                 JObject jSend = new JObject();
-                jSend["sUrl"] = (string)Settings.jSettings["jServers"]["sBase"] + "/" + (string)Settings.jSettings["jVersions"]["sApi"] + "/residents/check";
+                jSend["sUrl"] = Settings.jSettings["jServers"]["sBase"] + "/" + Settings.jSettings["jVersions"]["sApi"] + "/residents/check";
                 // Shares its prefix with Check_Result and Check_Timeout below, so keep these names
                 // in step if any of them is renamed.
                 jSend["sCallback"] = "PageLogOn.Check";

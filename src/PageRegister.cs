@@ -138,20 +138,19 @@ namespace TorsaTra
         /// </summary>
         public static void Register_Result(Newtonsoft.Json.Linq.JObject jResult)
         {
-            // The cast throws if sStatus is missing or not a plain value.
-            if (((Newtonsoft.Json.Linq.JValue)jResult["sStatus"]).ToString() == "Yes")
+            if (jResult["sStatus"].ToString() == "Yes")
             {
                 LandTip.ShowTranslatedTip("Successfully");
                 return;
             }
-            if (((Newtonsoft.Json.Linq.JValue)jResult["sStatus"]).ToString() == "Registered")
+            if (jResult["sStatus"].ToString() == "Registered")
             {
                 LandTip.ShowTranslatedTip("HaveBeenRegistered");
                 return;
             }
 
-            LandTip.ShowTip(((Newtonsoft.Json.Linq.JValue)jResult["sStatusDescription"]).ToString());
-            PageTip.ShowTip(((Newtonsoft.Json.Linq.JValue)jResult["sStatusDescription"]).ToString());
+            LandTip.ShowTip(jResult["sStatusDescription"].ToString());
+            PageTip.ShowTip(jResult["sStatusDescription"].ToString());
         }
 
         public static void Register_Timeout()
@@ -173,7 +172,7 @@ namespace TorsaTra
             var aTermsOfService = (Newtonsoft.Json.Linq.JArray)Settings.jSettings["aTermsOfService"];
             for (var i = 0; i < aTermsOfService.Count; i++)
             {
-                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(((Newtonsoft.Json.Linq.JValue)aTermsOfService[i]).ToString()) + mCBase.s1LineFeed;
+                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(aTermsOfService[i].ToString()) + mCBase.s1LineFeed;
             }
 
             PageTip.ShowTip(sTipTranslated);
@@ -191,7 +190,7 @@ namespace TorsaTra
             var aPrivacyPolicies = (Newtonsoft.Json.Linq.JArray)Settings.jSettings["aPrivacyPolicies"];
             for (var i = 0; i < aPrivacyPolicies.Count; i++)
             {
-                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(((Newtonsoft.Json.Linq.JValue)aPrivacyPolicies[i]).ToString()) + mCBase.s1LineFeed;
+                sTipTranslated += Settings.jSettings["sCurrentOption"] + " " + Languages.Translate(aPrivacyPolicies[i].ToString()) + mCBase.s1LineFeed;
             }
 
             PageTip.ShowTip(sTipTranslated);

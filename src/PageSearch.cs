@@ -115,9 +115,9 @@ namespace TorsaTra
         {
             // Any status other than "Yes" is passed to the shared abnormal-result tip and no rows
             // are built.
-            if (((Newtonsoft.Json.Linq.JValue)jResult["sStatus"]).ToString() != "Yes") { PageTip.ShowAbnormalResult(jResult); return; }
+            if (jResult["sStatus"].ToString() != "Yes") { PageTip.ShowAbnormalResult(jResult); return; }
 
-            var jaAudios = ((Newtonsoft.Json.Linq.JArray)jResult["aAudios"]);
+            var jaAudios = (Newtonsoft.Json.Linq.JArray)jResult["aAudios"];
             var iCount = jaAudios.Count;
             // With zero matches the separator and results stay hidden.
             if (iCount == 0) { LandTip.ShowTranslatedTip("NoData"); return; }
@@ -147,10 +147,10 @@ namespace TorsaTra
 
                 var oDetail = new mCButton();
                 oDetail.Init(-1, -1, -1, -1, i, 1, oResults, (Newtonsoft.Json.Linq.JObject)jUi["jButtonDetail"]);
-                sDetail = ((Newtonsoft.Json.Linq.JValue)jaAudios[i]["sTitle"]).ToString();
-                sDetail += mCBase.s1LineFeed + ((Newtonsoft.Json.Linq.JValue)jaAudios[i]["sSinger"]).ToString();
-                sDetail += mCBase.s1LineFeed + ((Newtonsoft.Json.Linq.JValue)jaAudios[i]["iYear"]).ToString();
-                sDetail += mCBase.s1LineFeed + Languages.Translate(((Newtonsoft.Json.Linq.JValue)jaAudios[i]["sNote"]).ToString());
+                sDetail = jaAudios[i]["sTitle"].ToString();
+                sDetail += mCBase.s1LineFeed + jaAudios[i]["sSinger"].ToString();
+                sDetail += mCBase.s1LineFeed + jaAudios[i]["iYear"].ToString();
+                sDetail += mCBase.s1LineFeed + Languages.Translate(jaAudios[i]["sNote"].ToString());
                 oDetail.SetText(sDetail);
 
                 var oOperation = new mCButton();
@@ -158,7 +158,7 @@ namespace TorsaTra
                 oOperation.SetText(Languages.Translate("+"));
                 // The audio id is kept on the button so ClickOperation can read it back without an
                 // index into the results.
-                oOperation.SetAttribute(((Newtonsoft.Json.Linq.JValue)jaAudios[i]["sAudioId"]).ToString());
+                oOperation.SetAttribute(jaAudios[i]["sAudioId"].ToString());
             }
             oAreaResults.ResetData(oResults);
         }

@@ -21,7 +21,7 @@ namespace TorsaTra
         {
             JObject jBack = (JObject)jUI["jBack"];
             JObject jMargin = (JObject)jBack["jMargin"];
-            JObject jBorderSize = (JObject)((JObject)jBack["jBorder"])["jSize"];
+            JObject jBorderSize = (JObject)jBack["jBorder"]["jSize"];
             JObject jPadding = (JObject)jBack["jPadding"];
             int iLeft = (int)jMargin["iLeft"] + (int)jBorderSize["iLeft"] + (int)jPadding["iLeft"];
             int iRight = (int)jMargin["iRight"] + (int)jBorderSize["iRight"] + (int)jPadding["iRight"];

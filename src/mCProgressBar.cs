@@ -56,7 +56,7 @@ namespace TorsaTra
             // and iPenSize; a missing key throws.
             JObject jBack = (JObject)jUI["jBack"];
             JObject jMargin = (JObject)jBack["jMargin"];
-            JObject jBorderSize = (JObject)((JObject)jBack["jBorder"])["jSize"];
+            JObject jBorderSize = (JObject)jBack["jBorder"]["jSize"];
             JObject jPadding = (JObject)jBack["jPadding"];
             m_iX = (int)jBorderSize["iLeft"] + (int)jPadding["iLeft"];
             m_iY = (int)jBorderSize["iTop"] + (int)jPadding["iTop"];
