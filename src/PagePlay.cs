@@ -187,9 +187,8 @@ namespace TorsaTra
                 iCurrentAudioIndex = 0;
             }
 
-            mCPlayer Open = oPlayer;
             // Resumes at the last stored position, or at 0 when none is stored.
-            Open.Init((await mCCookie.IsCookie("Player", "iLastPosition")) ? (await mCCookie.GetCookieInt("Player", "iLastPosition")) : 0);
+            oPlayer.Init((await mCCookie.IsCookie("Player", "iLastPosition")) ? (await mCCookie.GetCookieInt("Player", "iLastPosition")) : 0);
             StartTimer();
         }
 

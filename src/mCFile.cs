@@ -57,7 +57,7 @@ namespace TorsaTra
             {
                 try
                 {
-                    StorageFile file = await mCBase.GetAppFolder().GetFileAsync(sFile.Substring(1).Replace("/", "\\"));
+                    await mCBase.GetAppFolder().GetFileAsync(sFile.Substring(1).Replace("/", "\\"));
                 }
                 catch (FileNotFoundException)
                 {
@@ -186,7 +186,6 @@ namespace TorsaTra
                 return ("");
             }
 
-            str = "";
             if (sFile.Contains("InbuiltFiles"))
             {
                 Windows.Storage.Streams.IRandomAccessStream iras;

@@ -16,7 +16,7 @@ namespace TorsaTra
 		public static bool IsJson(string str)
 		{
 			try {
-				JObject jobj = JObject.Parse(str);
+				JObject.Parse(str);
 				return true;
 			} catch (System.Exception) {
 				return false;
