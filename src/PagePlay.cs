@@ -38,7 +38,7 @@ namespace TorsaTra
         public static int iCurrentAudioIndex;
         public static string sLoopState;
 
-        /* Stt */
+        /* Player */
         public static mCPlayer oPlayer = new mCPlayer();
         public static DispatcherTimer oTimer = new DispatcherTimer();
 

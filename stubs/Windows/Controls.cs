@@ -1,5 +1,5 @@
 // Stands in for Windows: the Windows.UI.Xaml.Controls members that src/ calls. The controls keep
-// what is set on them; the host stand-in (Screen.cs) lists, taps and types into them.
+// what is set on them; the host stand-in (Host.cs) lists, taps and types into them.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
