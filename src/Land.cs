@@ -34,7 +34,7 @@ namespace TorsaTra
 			Land.oLand.SetRowHeight(2, 0, GridUnitType.Auto);
 			Land.oLand.SetColumnWidth(0, 1, GridUnitType.Star);
 			Land.oLand.Init(2, 0, Tao.oTao);
-			Land.oButtonTip.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jLand["jButtonTip"], "Margin"), 3, -1, 1, 0, Land.oLand, (JObject)jLand["jButtonTip"]);
+			Land.oButtonTip.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jLand["jButtonTip"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 1, 0, Land.oLand, (JObject)jLand["jButtonTip"]);
 			// One row of three equal columns, holding play, playlists and search in that order.
 			Land.oAreaOperations.AddCell(1, 3);
 			Land.oAreaOperations.SetRowHeight(0, iButtonHeight, GridUnitType.Pixel);
@@ -42,9 +42,9 @@ namespace TorsaTra
 			Land.oAreaOperations.SetColumnWidth(1, 1, GridUnitType.Star);
 			Land.oAreaOperations.SetColumnWidth(2, 1, GridUnitType.Star);
 			Land.oAreaOperations.Init(2, 0, Land.oLand);
-			Land.oButtonPlay.Init(-1, iButtonHeight, 3, -1, 0, 0, Land.oAreaOperations, (JObject)jAreaOperations["jButtonPlay"], ClickPlay);
-			Land.oButtonPlaylists.Init(-1, iButtonHeight, 3, -1, 0, 1, Land.oAreaOperations, (JObject)jAreaOperations["jButtonPlaylists"], ClickPlaylists);
-			Land.oButtonSearch.Init(-1, iButtonHeight, 3, -1, 0, 2, Land.oAreaOperations, (JObject)jAreaOperations["jButtonSearch"], ClickSearch);
+			Land.oButtonPlay.Init(-1, iButtonHeight, (int)HorizontalAlignment.Stretch, -1, 0, 0, Land.oAreaOperations, (JObject)jAreaOperations["jButtonPlay"], ClickPlay);
+			Land.oButtonPlaylists.Init(-1, iButtonHeight, (int)HorizontalAlignment.Stretch, -1, 0, 1, Land.oAreaOperations, (JObject)jAreaOperations["jButtonPlaylists"], ClickPlaylists);
+			Land.oButtonSearch.Init(-1, iButtonHeight, (int)HorizontalAlignment.Stretch, -1, 0, 2, Land.oAreaOperations, (JObject)jAreaOperations["jButtonSearch"], ClickSearch);
 		}
 
 		public static void TranslateUi()

@@ -67,34 +67,34 @@ namespace TorsaTra
             // just display text.
             oButtonVersion.Init(-1, 
                 mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonVersion"], "Margin"), 
-                3, -1, 
+                (int)HorizontalAlignment.Stretch, -1, 
                 0, 0, 
                 oPage, 
                 (JObject)jPageAbout["jButtonVersion"], 
                 new RoutedEventHandler(ClickVersion));
             oButtonAuthor.Init(-1,
                 mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonAuthor"], "Margin"),
-                3, -1,
+                (int)HorizontalAlignment.Stretch, -1,
                 1, 0,
                 oPage,
                 (JObject)jPageAbout["jButtonAuthor"]);
             oButtonEmail.Init(-1,
                 mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonEmail"], "Margin"),
-                3, -1,
+                (int)HorizontalAlignment.Stretch, -1,
                 2, 0,
                 oPage,
                 (JObject)jPageAbout["jButtonEmail"]);
             oButtonWebsite.Init(-1,
                 mCBaseForPlatform.GetTextHeight((JObject)jPageAbout["jButtonWebsite"], "Margin"),
-                3, -1,
+                (int)HorizontalAlignment.Stretch, -1,
                 3, 0,
                 oPage,
                 (JObject)jPageAbout["jButtonWebsite"],
                 new RoutedEventHandler(ClickWebsite));
-            // The status button passes -1 for its height instead of a text height, and uses 3 in
-            // the slot where the other buttons pass -1.
+            // The status button passes -1 for its height instead of a text height, and stretches
+            // vertically where the other buttons pass -1.
             oButtonStatus.Init(-1, -1,
-                3, 3,
+                (int)HorizontalAlignment.Stretch, (int)VerticalAlignment.Stretch,
                 4, 0,
                 oPage,
                 (JObject)jPageAbout["jButtonStatus"]);

@@ -38,7 +38,7 @@ namespace TorsaTra
             Sizes.ZoomUi((JObject)jAreaResults["jButtonOperation"], "Border", "Border");
 
             //---------- Appoint elements
-            oButtonName.Init(-1, -1, 3, -1, 0, 0, oPage, (JObject)jPageGalvetroPlaylist["jButtonName"]);
+            oButtonName.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (JObject)jPageGalvetroPlaylist["jButtonName"]);
             oAreaResults.Init(1, 0, oPage);
         }
 
@@ -166,7 +166,7 @@ namespace TorsaTra
 
                         //---------- Count
                         var oButtonNumber = new mCButton();
-                        oButtonNumber.Init(-1, -1, -1, 3, j, 0, oArea, (JObject)jUi["jButtonNumber"]);
+                        oButtonNumber.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, j, 0, oArea, (JObject)jUi["jButtonNumber"]);
                         // The number is padded to the width of the track count. With 120 tracks,
                         // track 7 shows as "007".
                         oButtonNumber.SetText(mCBase.FillZero(i + 1, iAudios.ToString().Length));
@@ -190,7 +190,7 @@ namespace TorsaTra
 
                         //=================== Cell: Add to my playlist ===================
                         var oButtonOperation = new mCButton();
-                        oButtonOperation.Init(-1, -1, -1, 3, j, 2, oArea, (JObject)jUi["jButtonOperation"], ClickOperation);
+                        oButtonOperation.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, j, 2, oArea, (JObject)jUi["jButtonOperation"], ClickOperation);
                         oButtonOperation.SetText(Languages.Translate("+"));
                         // The plus button carries the audio id instead of the index, because the
                         // server adds by id.

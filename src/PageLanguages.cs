@@ -55,7 +55,7 @@ namespace TorsaTra
                 mCButton oButtonLanguage = new mCButton();
                 oButtonLanguage.Init(-1,
                     mCBaseForPlatform.GetTextHeight(jButton, "Margin"),
-                    3, -1,
+                    (int)HorizontalAlignment.Stretch, -1,
                     i, 0,
                     oPage,
                     jButton,

@@ -44,15 +44,15 @@ namespace TorsaTra
             Sizes.ZoomUi((JObject)jPageLogOn["jButtonLogOn"], "Border", "Border");
             Sizes.ZoomUi((JObject)jPageLogOn["jButtonNickname"], "Border", "Border");
 
-            oButtonEmail.Init(-1, -1, 3, -1, 0, 0, oPage, (JObject)jPageLogOn["jButtonEmail"]);
+            oButtonEmail.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (JObject)jPageLogOn["jButtonEmail"]);
             oEditEmail.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jPageLogOn["jEditEmail"], "Margin"), 1, 0, oPage, (JObject)jPageLogOn["jEditEmail"]);
-            oButtonPassword.Init(-1, -1, 3, -1, 2, 0, oPage, (JObject)jPageLogOn["jButtonPassword"]);
+            oButtonPassword.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 2, 0, oPage, (JObject)jPageLogOn["jButtonPassword"]);
             oEditPassword.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jPageLogOn["jEditPassword"], "Margin"), 3, 0, oPage, (JObject)jPageLogOn["jEditPassword"]);
             // The password edit is switched to masked input after Init, so the control has to
             // exist first.
             oEditPassword.EnablePassword(true);
-            oButtonLogOn.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jPageLogOn["jButtonLogOn"], "Margin"), 3, -1, 4, 0, oPage, (JObject)jPageLogOn["jButtonLogOn"], ClickLogOn);
-            oButtonNickname.Init(-1, -1, 3, 3, 5, 0, oPage, (JObject)jPageLogOn["jButtonNickname"]);
+            oButtonLogOn.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jPageLogOn["jButtonLogOn"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 4, 0, oPage, (JObject)jPageLogOn["jButtonLogOn"], ClickLogOn);
+            oButtonNickname.Init(-1, -1, (int)HorizontalAlignment.Stretch, (int)VerticalAlignment.Stretch, 5, 0, oPage, (JObject)jPageLogOn["jButtonNickname"]);
 
             oEditEmail.SetText(Resident.sEmail);
             oEditPassword.SetText(Resident.sPassword);

@@ -39,10 +39,10 @@ namespace TorsaTra
             Sizes.ZoomUi((JObject)joPageMenus["jButtonQuit"], "Border", "Border");
        
             // 初始化区域成员。                               
-            oButtonLogOn.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonLogOn"], "Margin"), 3, -1, 0, 0, oPage, (JObject)joPageMenus["jButtonLogOn"], ClickLogOn);
-            oButtonRegister.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonRegister"], "Margin"), 3, -1, 1, 0, oPage, (JObject)joPageMenus["jButtonRegister"], ClickRegister);
-            oButtonLanguages.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonLanguages"], "Margin"), 3, -1, 2, 0, oPage, (JObject)joPageMenus["jButtonLanguages"], ClickLanguages);
-            oButtonQuit.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonQuit"], "Margin"), 3, -1, 3, 0, oPage, (JObject)joPageMenus["jButtonQuit"], ClickQuit);
+            oButtonLogOn.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonLogOn"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (JObject)joPageMenus["jButtonLogOn"], ClickLogOn);
+            oButtonRegister.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonRegister"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 1, 0, oPage, (JObject)joPageMenus["jButtonRegister"], ClickRegister);
+            oButtonLanguages.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonLanguages"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 2, 0, oPage, (JObject)joPageMenus["jButtonLanguages"], ClickLanguages);
+            oButtonQuit.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)joPageMenus["jButtonQuit"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 3, 0, oPage, (JObject)joPageMenus["jButtonQuit"], ClickQuit);
             
         }       
 

@@ -63,7 +63,7 @@ namespace TorsaTra
             Sizes.ZoomUi((JObject)joAreaResults["jButtonOperation"], "Border", "Border");
 
             // 初始化区域成员。                               
-            oButtonName.Init(-1, -1, 3, -1, 0, 0, oPage, (JObject)joPage["jButtonName"]);
+            oButtonName.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (JObject)joPage["jButtonName"]);
             oAreaResults.Init(1, 0, oPage);
            
         }
@@ -182,7 +182,7 @@ namespace TorsaTra
 
                 var oButtonNumber = new mCButton();
 
-                oButtonNumber.Init(-1, -1, -1, 3, i, 0, oArea, (JObject)joAreaResults["jButtonNumber"]);
+                oButtonNumber.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, i, 0, oArea, (JObject)joAreaResults["jButtonNumber"]);
 
                 // Rows are numbered in reverse, so the first playlist gets the highest number and
                 // the last gets 1. Numbers are zero-padded to the width of the count; with 12
@@ -202,7 +202,7 @@ namespace TorsaTra
                 oButtonDetail.SetText(sText);               
 
                 var oButtonOperation = new mCButton();
-                oButtonOperation.Init(-1, -1, -1, 3, i, 2, oArea, (JObject)joAreaResults["jButtonOperation"], ClickOperation);
+                oButtonOperation.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, i, 2, oArea, (JObject)joAreaResults["jButtonOperation"], ClickOperation);
                 oButtonOperation.SetText(Languages.Translate("="));
                 // The playlist's sId is stored on the operation button. ClickOperation reads it
                 // back from there, so this is the only link between a row and the server playlist

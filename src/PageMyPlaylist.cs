@@ -32,7 +32,7 @@ namespace TorsaTra
             Sizes.ZoomUi((JObject)jAreaResults["jButtonDetail"], "Border", "Border");
             Sizes.ZoomUi((JObject)jAreaResults["jButtonOperation"], "Border", "Border");
 
-            oButtonName.Init(-1, -1, 3, -1, 0, 0, oPage,
+            oButtonName.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage,
                 (JObject)jPage["jButtonName"]);
             oAreaResults.Init(1, 0, oPage);
         }
@@ -179,7 +179,7 @@ namespace TorsaTra
                         oArea.SetRowHeight(i, 0, GridUnitType.Auto);
 
                         mCButton oButtonNumber = new mCButton();
-                        oButtonNumber.Init(-1, -1, -1, 3, iAudios - i - 1, 0, oArea, (JObject)jAreaResults["jButtonNumber"]);
+                        oButtonNumber.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, iAudios - i - 1, 0, oArea, (JObject)jAreaResults["jButtonNumber"]);
                         // The label is the song's position in the file, not its row, padded to the
                         // digit count of the total. With 12 songs the labels run "12" down to
                         // "01".
@@ -198,7 +198,7 @@ namespace TorsaTra
                         oButtonDetail.SetAttribute(i.ToString());
 
                         mCButton oButtonOperation = new mCButton();
-                        oButtonOperation.Init(-1, -1, -1, 3, iAudios - i - 1, 2, oArea,
+                        oButtonOperation.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, iAudios - i - 1, 2, oArea,
                             (JObject)jAreaResults["jButtonOperation"], new RoutedEventHandler(ClickOperation));
                         oButtonOperation.SetText(Languages.Translate("-"));
                         // The minus button carries the song's sId, which DeleteFromMyPlaylist

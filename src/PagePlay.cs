@@ -71,12 +71,12 @@ namespace TorsaTra
             Sizes.ZoomUi((JObject)jUi["jButtonYear"], "Border|Padding", "Border");
 
             /* UI Init */
-            oButtonPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonPlaylist"], "Margin"), 3, -1, 0, 0, oPage, (JObject)jUi["jButtonPlaylist"]);
-            oButtonTitle.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonTitle"], "Margin"), 3, -1, 1, 0, oPage, (JObject)jUi["jButtonTitle"]);
-            oButtonLyricist.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonLyricist"], "Margin"), 3, -1, 2, 0, oPage, (JObject)jUi["jButtonLyricist"]);
-            oButtonComposer.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonComposer"], "Margin"), 3, -1, 3, 0, oPage, (JObject)jUi["jButtonComposer"]);
-            oButtonSinger.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonSinger"], "Margin"), 3, -1, 4, 0, oPage, (JObject)jUi["jButtonSinger"]);
-            oProgressBar.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jProgressBar"], "Margin"), 3, -1, 5, 0, oPage, (JObject)jUi["jProgressBar"], ClickProgressBar, ClickProgressBar);
+            oButtonPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonPlaylist"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (JObject)jUi["jButtonPlaylist"]);
+            oButtonTitle.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonTitle"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 1, 0, oPage, (JObject)jUi["jButtonTitle"]);
+            oButtonLyricist.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonLyricist"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 2, 0, oPage, (JObject)jUi["jButtonLyricist"]);
+            oButtonComposer.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonComposer"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 3, 0, oPage, (JObject)jUi["jButtonComposer"]);
+            oButtonSinger.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonSinger"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 4, 0, oPage, (JObject)jUi["jButtonSinger"]);
+            oProgressBar.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jProgressBar"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 5, 0, oPage, (JObject)jUi["jProgressBar"], ClickProgressBar, ClickProgressBar);
 
             JObject jAreaUi = (JObject)jUi["jAreaOperations"];
             Sizes.ZoomUi((JObject)jAreaUi["jButtonPlay"], "Border", "Border");
@@ -154,7 +154,7 @@ namespace TorsaTra
                 oButtonOff.Show();
             }
 
-            oButtonYear.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonYear"], "Margin"), 3, -1, 7, 0, oPage, (JObject)jUi["jButtonYear"]);
+            oButtonYear.Init(-1, mCBaseForPlatform.GetTextHeight((JObject)jUi["jButtonYear"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 7, 0, oPage, (JObject)jUi["jButtonYear"]);
         }
 
         public static void TranslateUi()

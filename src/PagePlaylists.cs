@@ -41,9 +41,9 @@ namespace TorsaTra
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jButtonGalvetroPlaylist"], "Border", "Border");
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jButtonMyPlaylist"], "Border", "Border");
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jButtonMyHistoricalPlaylist"], "Border", "Border");
-            oButtonGalvetroPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonGalvetroPlaylist"], "Margin"), 3, -1, 0, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonGalvetroPlaylist"], ClickGalvetroPlaylist);
-            oButtonMyPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonMyPlaylist"], "Margin"), 3, -1, 1, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonMyPlaylist"], ClickMyPlaylist);
-            oButtonMyHistoricalPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonMyHistoricalPlaylist"], "Margin"), 3, -1, 2, 0,
+            oButtonGalvetroPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonGalvetroPlaylist"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonGalvetroPlaylist"], ClickGalvetroPlaylist);
+            oButtonMyPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonMyPlaylist"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 1, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonMyPlaylist"], ClickMyPlaylist);
+            oButtonMyHistoricalPlaylist.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonMyHistoricalPlaylist"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 2, 0,
                 oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonMyHistoricalPlaylist"], ClickMyHistoricalPlaylist);
         }
 

@@ -54,14 +54,14 @@ namespace TorsaTra
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jButtonNickname"], "Border", "Border");
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jEditNickname"], "Border", "Border");
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jButtonRegister"], "Border", "Border");
-            oButtonEmail.Init(-1, -1, 3, -1, 0, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonEmail"]);
+            oButtonEmail.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonEmail"]);
             // Edit controls go one row below their label: e-mail 1, password 3, nickname 5.
             oEditEmail.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jEditEmail"], "Margin"), 1, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jEditEmail"]);
-            oButtonPassword.Init(-1, -1, 3, -1, 2, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonPassword"]);
+            oButtonPassword.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 2, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonPassword"]);
             oEditPassword.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jEditPassword"], "Margin"), 3, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jEditPassword"]);
-            oButtonNickname.Init(-1, -1, 3, -1, 4, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonNickname"]);
+            oButtonNickname.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 4, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonNickname"]);
             oEditNickname.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jEditNickname"], "Margin"), 5, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jEditNickname"]);
-            oButtonRegister.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonRegister"], "Margin"), 3, -1, 6, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonRegister"], ClickRegister);
+            oButtonRegister.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonRegister"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 6, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonRegister"], ClickRegister);
 
             // One row with two equal star columns, so the terms and privacy buttons share the
             // width evenly.
@@ -73,8 +73,8 @@ namespace TorsaTra
             oAreaTermsPolicies.Init(7, 0, oPage);
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jAreaTermsPolicies"]["jButtonTermsOfService"], "Border", "Border");
             Sizes.ZoomUi((Newtonsoft.Json.Linq.JObject)jUi["jAreaTermsPolicies"]["jButtonPrivacyPolicies"], "Border", "Border");
-            oButtonTermsOfService.Init(-1, -1, 3, -1, 0, 0, oAreaTermsPolicies, (Newtonsoft.Json.Linq.JObject)jUi["jAreaTermsPolicies"]["jButtonTermsOfService"], ClickTermsOfService);
-            oButtonPrivacyPolicies.Init(-1, -1, 3, -1, 0, 1, oAreaTermsPolicies, (Newtonsoft.Json.Linq.JObject)jUi["jAreaTermsPolicies"]["jButtonPrivacyPolicies"], ClickPrivacyPolicies);
+            oButtonTermsOfService.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 0, oAreaTermsPolicies, (Newtonsoft.Json.Linq.JObject)jUi["jAreaTermsPolicies"]["jButtonTermsOfService"], ClickTermsOfService);
+            oButtonPrivacyPolicies.Init(-1, -1, (int)HorizontalAlignment.Stretch, -1, 0, 1, oAreaTermsPolicies, (Newtonsoft.Json.Linq.JObject)jUi["jAreaTermsPolicies"]["jButtonPrivacyPolicies"], ClickPrivacyPolicies);
         }
 
         public static void TranslateUi()

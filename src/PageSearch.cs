@@ -52,7 +52,7 @@ namespace TorsaTra
             var nButtonSearchHeight = mCBaseForPlatform.GetTextHeight(jButtonSearch, "Margin");
             oEditSearch.Init(-1, nButtonSearchHeight, 0, 0, oAreaOperations, (Newtonsoft.Json.Linq.JObject)jOperations["jEditSearch"]);
             oButtonSearch.Init(nButtonSearchWidth, nButtonSearchHeight, -1, -1, 0, 1, oAreaOperations, jButtonSearch, ClickSearch);
-            oButtonSeparator.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonSeparator"], "Margin"), 3, -1, 1, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonSeparator"]);
+            oButtonSeparator.Init(-1, mCBaseForPlatform.GetTextHeight((Newtonsoft.Json.Linq.JObject)jUi["jButtonSeparator"], "Margin"), (int)HorizontalAlignment.Stretch, -1, 1, 0, oPage, (Newtonsoft.Json.Linq.JObject)jUi["jButtonSeparator"]);
             // Separator and results stay hidden until a search returns data.
             oButtonSeparator.Hide();
 
@@ -139,7 +139,7 @@ namespace TorsaTra
                 oResults.SetRowHeight(i, 0, GridUnitType.Auto);
 
                 var oNumber = new mCButton();
-                oNumber.Init(-1, -1, -1, 3, i, 0, oResults, (Newtonsoft.Json.Linq.JObject)jUi["jButtonNumber"]);
+                oNumber.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, i, 0, oResults, (Newtonsoft.Json.Linq.JObject)jUi["jButtonNumber"]);
                 // Numbers count down and are zero-padded to the width of the total, e.g. 12
                 // results show 12, 11, ... 01.
                 sNumber = mCBase.FillZero(iCount - i, iCount.ToString().Length);
@@ -154,7 +154,7 @@ namespace TorsaTra
                 oDetail.SetText(sDetail);
 
                 var oOperation = new mCButton();
-                oOperation.Init(-1, -1, -1, 3, i, 2, oResults, (Newtonsoft.Json.Linq.JObject)jUi["jButtonOperation"], ClickOperation);
+                oOperation.Init(-1, -1, -1, (int)VerticalAlignment.Stretch, i, 2, oResults, (Newtonsoft.Json.Linq.JObject)jUi["jButtonOperation"], ClickOperation);
                 oOperation.SetText(Languages.Translate("+"));
                 // The audio id is kept on the button so ClickOperation can read it back without an
                 // index into the results.
