@@ -35,25 +35,25 @@ namespace TorsaTra
 
 		public static async Task<List<string>> GetFolders(string sFolder, bool bAsc)
 		{
-			List<string> lFolder = new List<string>();
-			IReadOnlyList<StorageFolder> stgFolder;
+			List<string> aNames = new List<string>();
+			IReadOnlyList<StorageFolder> aFolders;
 			// Only "/" exactly means the app folder itself; any other value must start with a
 			// separator.
 			if ("/" == sFolder) {
-				stgFolder = await mCBase.GetAppFolder().GetFoldersAsync();
+				aFolders = await mCBase.GetAppFolder().GetFoldersAsync();
 			} else {
-				stgFolder = await (await mCBase.GetAppFolder().GetFolderAsync(sFolder.Substring(1).Replace("/", "\\"))).GetFoldersAsync();
+				aFolders = await (await mCBase.GetAppFolder().GetFolderAsync(sFolder.Substring(1).Replace("/", "\\"))).GetFoldersAsync();
 			}
-			for (int i=0; i<stgFolder.Count; i++) {
-				lFolder.Add(stgFolder[i].Name);
+			for (int i=0; i<aFolders.Count; i++) {
+				aNames.Add(aFolders[i].Name);
 			}
 			if (bAsc) {
-				lFolder.Sort((p, q) => p.CompareTo(q));
+				aNames.Sort((p, q) => p.CompareTo(q));
 			} else {
 				// Negating the comparison gives descending order, so "b","a" rather than "a","b".
-				lFolder.Sort((p, q) => -p.CompareTo(q));
+				aNames.Sort((p, q) => -p.CompareTo(q));
 			}
-			return lFolder;
+			return aNames;
 		}
 
 		#endregion
